@@ -1,0 +1,130 @@
+using UnityEngine;
+using System.Collections;
+
+[AddComponentMenu("Scripts/Trap Scripts/Electrocuter")]
+public class ElectricConductor : MonoBehaviour {
+	/// <summary>
+	/// Links are stored both ways: each side of a contact adds the other.
+	/// </summary>
+	public ArrayList connectedConductors;
+	/// <summary>
+	/// Set only while CheckForSource runs on this node, so cycles in the network are not walked
+	/// forever.
+	/// </summary>
+	public bool visitedInSearch;
+			
+	public ElectricConductor (){
+		connectedConductors = new ArrayList();
+	}
+	
+	public virtual void Start (){
+		
+	}
+	
+	// if this script on a green cord attaches to a blue cord, kill knights
+	public virtual void OnCollisionEnter(Collision hit){
+		// A knight is turned into a body first, so the link below is made with the body's
+		// conductor and not the knight.
+		Transform body = Electrocute(hit.transform);
+		
+		ElectricConductor bConductor = null;
+		if (body)
+			bConductor = (ElectricConductor)body.GetComponentInChildren(typeof(ElectricConductor));
+		else
+			bConductor = (ElectricConductor)hit.gameObject.GetComponentInChildren(typeof(ElectricConductor));
+		
+		// if is electric conductor and isn't already attached
+		if (bConductor && !ConnectedToObject(bConductor.gameObject)){
+			// Both ends record the link so either side can walk the network.
+			AddToArray(bConductor.gameObject);
+			bConductor.AddToArray(gameObject);
+			
+			print("Adding new conductor, power = " + bConductor.CheckForSource() + " and number of links is " + bConductor.connectedConductors.Count);
+		}
+	}
+	
+	public virtual void OnCollisionExit(Collision hit){
+		ElectricConductor conductor = (ElectricConductor)hit.gameObject.GetComponentInChildren(typeof(ElectricConductor));
+		// Only the objects this side holds are removed; the other side keeps its own entry until
+		// its own exit fires.
+		if (conductor && ConnectedToObject(hit.gameObject))
+			RemoveFromArray(hit.gameObject);
+	}
+	
+	// returns whether the given GO is currently connected to this conductor
+	public virtual bool ConnectedToObject(GameObject obj) {
+		for (int i = 0; i < connectedConductors.Count; i++) 
+			if (connectedConductors[i] == obj)
+				return true;
+		
+		return false;
+	}
+	
+	
+	public virtual void AddToArray (GameObject hit){	//the number of links(connections) with other objects
+		connectedConductors.Add(hit);
+	}
+	
+	public virtual void RemoveFromArray(GameObject hit) {
+		connectedConductors.Remove(hit);
+	}
+	
+	/// <summary>
+	/// Depth-first search through linked conductors for an enabled ElectricalController. Visited
+	/// flags are cleared on the way out, so every call starts clean.
+	/// </summary>
+	public virtual bool CheckForSource() {		//is the cord connected to a source?
+		ElectricalController meatSource = (ElectricalController)GetComponentInChildren(typeof(ElectricalController));
+		
+		if (meatSource && meatSource.enabled) {
+			print("Visited source!");
+			return true;
+		}
+		
+		print("Visiting node with " + connectedConductors.Count + " links");
+		
+		visitedInSearch = true;
+		
+		foreach(GameObject pickupObject in connectedConductors) {
+			ElectricConductor newConductor = (ElectricConductor)pickupObject.GetComponentInChildren(typeof(ElectricConductor));
+			
+			// With a source present the missing conductor is not skipped, so the next line reads
+			// it.
+			if (!newConductor && !meatSource) {
+				print("PROBLEM: Non-conductor added to electrical network!");
+				continue;
+			}
+				
+			if (newConductor.visitedInSearch)
+				continue;
+				
+			if (newConductor.CheckForSource()){
+				// The flag is cleared before the early return too, or the node would stay marked
+				// for later searches.
+				visitedInSearch = false;
+				return true;
+			}
+		}
+		
+		visitedInSearch = false;
+		return false;
+	}
+	
+	public virtual Transform Electrocute(Transform hit) {		//kills players connected to the electrical source
+		if (!Util.IsKnight(hit))
+			return null;
+		
+		// Get the knightdeaths file
+		KnightDeaths kd = (KnightDeaths)hit.GetComponent(typeof(KnightDeaths));
+		if (kd) {
+
+			// Make them leave a body
+			Transform body = kd.OnDeathLeaveBody();
+			// Kinematic so the body stays where it died, still touching the conductors.
+			body.rigidbody.isKinematic = true;
+			((ElectricConductor)body.GetComponentInChildren(typeof(ElectricConductor))).enabled=true;
+			return body;
+		}
+		return null;
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Exits the application.
+/// </summary>
+public class GUIQuit : MonoBehaviour 
+{
+
+
+    public void OnClick()
+	{
+		Application.Quit();
+	}
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[AddComponentMenu("Scripts/Trap Scripts/Trap Interface")]
+public class TrapInterface : MonoBehaviour {
+	
+}
