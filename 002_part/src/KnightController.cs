@@ -157,7 +157,7 @@ public class KnightController : HumanoidController
 		return temp;
 	}
 	
-	public void Spawn ()
+	public override void Spawn ()
 	{
 		StartCoroutine (Spawn(false));
 	}
@@ -757,7 +757,7 @@ public class KnightController : HumanoidController
 		SendMessage("OnGrab", SendMessageOptions.DontRequireReceiver);
 	}
 	
-	public void UnGrab ()
+	public override void UnGrab ()
 	{
 		// delete the spring if it exists
 		if (GetComponent(typeof(Joint)))
@@ -839,7 +839,7 @@ public class KnightController : HumanoidController
 		gameObject.tag = "Player";
 	}
 	
-	public void SetDeathState (bool input)
+	public override void SetDeathState (bool input)
 	{
 		isDead = input;
 	}
