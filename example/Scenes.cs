@@ -1,5 +1,6 @@
 // The host's part: the game's scenes and prefabs, built in code from the game's own components as the
-// scene files held them. 0 the title, 1 and 2 two small levels, 3 the exit with the death counter.
+// scene files held them. 0 the title, 1 to 3 small levels, each with the death counter in its exit
+// area; 3, the last, is the credits level, whose completion ends the game.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -29,7 +30,7 @@ public static class Scenes {
 			Trigger("Fire Pit", new Vector3(-14, 0.5f, 0), new Vector3(2, 1, 4), typeof(DeathLeaveBodyTrigger)).AddComponent(typeof(AudioSource));
 			Trigger("Pit", new Vector3(0, -8, 0), new Vector3(60, 2, 4), typeof(DeathNoBodyTrigger));
 		});
-		Host.RegisterScene(3, "Exit", Exit);
+		Host.RegisterScene(3, "Credits", () => Level(10));
 	}
 
 	// Helpers -------------------------------------------------------------------------------------
@@ -83,6 +84,7 @@ public static class Scenes {
 		Add<CameraScrolling>(cam);
 		Add<AudioListener>(cam);
 		Add<LevelOpening>(cam);
+		Add<TakeScreenshot>(cam).superSize = 1;
 		return cam;
 	}
 
@@ -133,12 +135,15 @@ public static class Scenes {
 	// Title ---------------------------------------------------------------------------------------
 	static void Title() {
 		Camera(new Vector3(0, 3, -15));
-		GameObject main = Obj("Main Controller", Vector3.zero);
-		Add<MainController>(main);
-		AudioSource music = Add<AudioSource>(main);
-		music.clip = SoundUtilities.GetMusic("LGOTrackTrailer");
-		music.loop = true;
-		music.Play();
+		// A Main Controller kept from the game before stands for the scene's own.
+		if (!UnityEngine.Object.FindObjectOfType(typeof(MainController))) {
+			GameObject main = Obj("Main Controller", Vector3.zero);
+			Add<MainController>(main);
+			AudioSource music = Add<AudioSource>(main);
+			music.clip = SoundUtilities.GetMusic("LGOTrackTrailer");
+			music.loop = true;
+			music.Play();
+		}
 		Gui();
 		Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(30, 1, 4));
 
@@ -193,7 +198,7 @@ public static class Scenes {
 	static void Gui() {
 		GameObject root = Obj("GUI", Vector3.zero);
 		GUIController gui = Add<GUIController>(root);
-		gui.startMenuRaw = Menu("Start Menu", root.transform, "Play", typeof(GUINextLevel), "Options", typeof(GUIOptions), "Quit", typeof(GUIQuit));
+		gui.startMenuRaw = Menu("Start Menu", root.transform, "Play", typeof(GUINextLevel), "Options", typeof(GUIOptions), "Level Select", typeof(GUILevelSelect), "Quit", typeof(GUIQuit));
 		gui.pauseMenuRaw = Menu("Pause Menu", root.transform, "Resume", typeof(GUIResume), "Restart", typeof(GUIRestartLevel), "Main Menu", typeof(GUIMainMenu), "Quit", typeof(GUIQuit));
 		gui.victoryMenuRaw = Menu("Victory Menu", root.transform, "Next Level", typeof(GUINextLevel), "Restart", typeof(GUIRestartLevel), "Main Menu", typeof(GUIMainMenu));
 		gui.optionsMenuRaw = Options(root.transform);
@@ -250,7 +255,8 @@ public static class Scenes {
 		Add<LevelAttributes>(Obj("Level Attributes", Vector3.zero));
 		Box("Ground", new Vector3(5, -0.5f, 0), new Vector3(50, 1, 4));
 		Box("Wall", new Vector3(exitX + 3, 3, 0), new Vector3(1, 6, 4));
-		Trigger("Level Exit", new Vector3(exitX, 1, 0), new Vector3(1, 2, 4), typeof(LevelExit));
+		((LevelExit)Trigger("Level Exit", new Vector3(exitX, 1, 0), new Vector3(1, 2, 4), typeof(LevelExit))
+			.GetComponent(typeof(LevelExit))).counter = Counter(new Vector3(exitX, 5, 0));
 		GameObject name = Obj("Knight Name", new Vector3(0, 6, 0));
 		Add<TextMesh>(name);
 		Visible<MeshRenderer>(name);
@@ -332,29 +338,28 @@ public static class Scenes {
 		kill.squashDeath = squash;
 	}
 
-	// Exit: the death counter of three wheels, started by any key ---------------------------------
-	static void Exit() {
-		Camera(new Vector3(0, 0, -10));
-		Gui();
-		Add<LevelAttributes>(Obj("Level Attributes", Vector3.zero));
-		GameObject counter = Obj("Death Counter", Vector3.zero);
+	// The exit's death counter of three wheels, started when the knight reaches the exit -----------
+	static GameObject Counter(Vector3 pos) {
+		GameObject counter = Obj("Death Counter", pos);
 		DeathCounterScript script = Add<DeathCounterScript>(counter);
-		Add<InputOnAnyKey>(counter);
 		script.numberObject = numberPrefab;
 		script.digitObjects = new DeathCounterWheelScript[3];
 		for (int i = 0; i < 3; i++)
 			script.digitObjects[i] = Add<DeathCounterWheelScript>(Obj("Wheel " + i, new Vector3(1 - i, 0, 0), counter.transform));
-		GameObject par = Obj("Par Banner", new Vector3(0, 2, 0));
+		GameObject par = Obj("Par Banner", pos + new Vector3(0, 2, 0));
 		Add<InterpolateScale>(par).interpolationCurve = AnimationCurve.Linear(0, 0, 1, 1);
 		par.GetComponent<InterpolateScale>().startImmediately = false;
+		par.GetComponent<InterpolateScale>().scaleMagnitude = 1;
 		script.finishedObjects = new GameObject[0];
 		script.parObjects = new[] { par };
 		script.overrunObjects = new GameObject[0];
+		return counter;
 	}
 }
 
 // No game script brings the knight in at a level's start or completes a level: the scene files did
-// that. These two stand in for that wiring, calling the game's own KnightController and MainController.
+// that. These two stand in for that wiring, calling the game's own KnightController, MainController and
+// the exit's DeathCounterScript.
 public class LevelOpening : MonoBehaviour {
 	IEnumerator Start() {
 		yield return new WaitForSeconds(0.5f);
@@ -365,6 +370,7 @@ public class LevelOpening : MonoBehaviour {
 }
 
 public class LevelExit : MonoBehaviour {
+	public GameObject counter;
 	bool reached;
 
 	void OnTriggerEnter(Collider other) {
@@ -374,5 +380,6 @@ public class LevelExit : MonoBehaviour {
 		MainController main = MainController.GetInstance();
 		main.StartCoroutine(MainController.LevelComplete());
 		MainController.ShowVictoryMenu();
+		counter.SendMessage("InputOn");
 	}
 }

@@ -1,5 +1,6 @@
 // Stand-in for the engine's immediate-mode GUI (UnityEngine): GUI, its styles and skins. Nothing is
-// drawn; a button reports the host's click (Host.click) when it falls inside the button's rectangle.
+// drawn; a button reports the host's click (Host.click) when it falls inside the button's rectangle,
+// and what would be drawn is listed for the host (GUI.drawn).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -47,7 +48,24 @@ namespace UnityEngine
 		static string focused = "";
 
 		static GUI() {
-			Host.resetHooks.Add(() => { skin = null; color = Color.white; depth = 0; areas.Clear(); areasFrame = -1; focused = ""; });
+			Host.resetHooks.Add(() => { skin = null; color = Color.white; depth = 0; areas.Clear(); areasFrame = -1; focused = ""; shown.Clear(); });
+		}
+
+		// Not engine API: the boxes, labels (their text) and textures ("") drawn this frame, placed on
+		// screen, with the colour's alpha they were drawn in; the host's view of the screen.
+		public struct Drawn { public Rect rect; public string text; public float alpha; }
+		static List<Drawn> shown = new List<Drawn>();
+		static int shownFrame = -1;
+		public static List<Drawn> drawn {
+			get {
+				if (shownFrame != Time.frameCount) { shown.Clear(); shownFrame = Time.frameCount; }
+				return shown;
+			}
+		}
+		static void Draw(Rect position, string text)
+		{
+			Area a = Current;
+			drawn.Add(new Drawn { rect = new Rect(a.origin.x + position.x, a.origin.y + position.y, position.width, position.height), text = text, alpha = color.a });
 		}
 
 		// A group left open by a failed OnGUI is dropped on the next frame.
@@ -93,10 +111,10 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static void Label(Rect position, string text) {}
-		public static void Label(Rect position, string text, GUIStyle style) {}
-		public static void Box(Rect position, string text) {}
-		public static void DrawTexture(Rect position, Texture image) {}
+		public static void Label(Rect position, string text) { Draw(position, text); }
+		public static void Label(Rect position, string text, GUIStyle style) { Draw(position, text); }
+		public static void Box(Rect position, string text) { Draw(position, text); }
+		public static void DrawTexture(Rect position, Texture image) { Draw(position, ""); }
 
 		// No typing reaches the stand-in's fields: the text stays as it was.
 		public static string TextField(Rect position, string text, int maxLength) { return text; }

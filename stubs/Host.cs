@@ -69,6 +69,8 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// What a run left behind is gone, as after a level load: references the game keeps to it test false.
+			foreach (GameObject go in objects) { go.destroyed = true; go.components.ForEach(c => c.destroyed = true); }
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); awakeQueue.Clear();
 			scenes.Clear(); prefabs.Clear(); log.Clear();
 			buildingPrefab = deferAwake = 0; pendingLevel = -1; fixedTime = 0; click = null; quitRequested = false;

@@ -392,6 +392,8 @@ namespace UnityEngine
 					if (Overlap(ba, bb, out axis, out depth) <= 0) continue;
 					Vector3 n = Unit(axis, Ax(ba.center, axis) >= Ax(bb.center, axis) ? 1 : -1);
 					float ia = 1 / a.mass, ib = rb && !rb.isKinematic ? 1 / rb.mass : 0, share = ia / (ia + ib);
+					if (ib > 0 && Braced(a, n, solid)) share = 0;
+					else if (ib > 0 && Braced(rb, -n, solid)) share = 1;
 					Vector3 rel = a.vel - (rb ? rb.vel : Vector3.zero);
 					float closing = Mathf.Min(Vector3.Dot(rel, n), 0);
 					Vector3 slide = rel - n * Vector3.Dot(rel, n);
@@ -402,6 +404,24 @@ namespace UnityEngine
 					if (ib > 0) rb.Nudge(-n * depth * (1 - share), -change * (1 - share));
 				}
 			}
+		}
+
+		// A body touching something immovable on the side it would be pushed to cannot give way: a
+		// body squeezed against the ground holds what presses on it.
+		static bool Braced(Rigidbody body, Vector3 dir, List<(Collider, Rigidbody)> solid)
+		{
+			foreach (var (c, r) in solid) {
+				if (r != body) continue;
+				Bounds b = c.WorldBounds();
+				foreach (var (s, rs) in solid) {
+					if ((rs && !rs.isKinematic) || rs == body || Nested(body, rs)) continue;
+					Bounds bs = s.WorldBounds();
+					int axis;
+					float depth;
+					if (Overlap(b, bs, out axis, out depth) >= -skin && Ax(dir, axis) != 0 && Vector3.Dot(bs.center - b.center, dir) > 0) return true;
+				}
+			}
+			return false;
 		}
 
 		// Finds the touching pairs and sends Enter, Stay and Exit to both sides. Triggers need a

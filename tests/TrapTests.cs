@@ -1,18 +1,330 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
+// Corpses, death zones and the traps J25-J33, on the example's levels and its knight and corpse.
 public class TrapTests : GameTest
 {
-	class Victim : MonoBehaviour { public int deaths; void OnDeath() { deaths++; } }
+	// A level with its knight, the keys set as the title's main controller would have set them.
+	static KnightDeaths Level(int n)
+	{
+		Scenes.Register();
+		Host.LoadScene(n);
+		var main = (MainController)new GameObject("Main Controller").AddComponent(typeof(MainController));
+		main.enabled = false;
+		main.SetDefaultButtons();
+		Host.Frames(30);
+		return (KnightDeaths)GameObject.FindWithTag("Player").GetComponent(typeof(KnightDeaths));
+	}
+
+	static Transform Corpse(KnightDeaths k, float x, float y) { return (Transform)Object.Instantiate(k.body, new Vector3(x, y, 0), Quaternion.identity); }
+	static CorpseController[] Corpses() { return Object.FindObjectsOfType(typeof(CorpseController)).Cast<CorpseController>().ToArray(); }
+	static GameObject Prefab(string name, params System.Type[] types) { return Host.MakePrefab(() => new GameObject(name, types)); }
+	static int Count(string name) { return Object.FindObjectsOfType(typeof(GameObject)).Count(g => g.name.StartsWith(name)); }
+	static string Parent(Component c) { return c.transform.parent ? c.transform.parent.name : ""; }
+
+	static GameObject Trigger(string name, float x, float y, params System.Type[] types)
+	{
+		GameObject go = Box(name, new Vector3(x, y, 0), Vector3.one, true);
+		foreach (System.Type t in types) go.AddComponent(t);
+		return go;
+	}
+
+	// The corpse's platform carries the conductor that joins an electric network.
+	static void ConductingCorpse(KnightDeaths k)
+	{
+		Host.MakePrefab(() => {
+			GameObject p = new GameObject("Platform", typeof(BoxCollider), typeof(ElectricConductor));
+			p.transform.parent = k.body;
+			p.transform.localPosition = new Vector3(0, 0.5f, 0);
+			((ElectricConductor)p.GetComponent(typeof(ElectricConductor))).enabled = false;
+			return p;
+		});
+	}
+
+	static GameObject Wire(float x, float y)
+	{
+		GameObject w = Box("Wire", new Vector3(x, y, 0), Vector3.one);
+		w.AddComponent(typeof(Rigidbody));
+		w.AddComponent(typeof(ElectricConductor));
+		return w;
+	}
 
 	[Fact]
-	public void FallingBodyIntoDeathTriggerGetsOnDeath()
+	public void CorpseOnExtendedSpikeIsImpaledAndFreedWhenItRetracts()
 	{
-		Box("Pit", Vector3.zero, new Vector3(4, 1, 4), true).AddComponent(typeof(DeathNoBodyTrigger));
-		var body = Box("Body", new Vector3(0, 3, 0), Vector3.one);
-		body.AddComponent(typeof(Rigidbody));
-		var victim = (Victim)body.AddComponent(typeof(Victim));
+		KnightDeaths knight = Level(1);
+		Transform corpse = Corpse(knight, 8, 2);	// above the spike at (8, 0)
 		Host.Frames(60);
-		Assert.Equal(1, victim.deaths);
+		Assert.Equal(2, corpse.GetComponents(typeof(HingeJoint)).Length);
+		Assert.Equal(1.5f, corpse.position.y, 1);
+		GameObject.Find("Retractable Spike").SendMessage("InputOn");
+		Host.Frames(60);
+		Assert.Empty(corpse.GetComponents(typeof(HingeJoint)));
+		Assert.Equal(0f, corpse.position.y, 1);
+	}
+
+	[Fact]
+	public void FirePitLeavesABodyAndThePitNone()
+	{
+		foreach (float x in new[] { -14f, -25f }) {
+			Host.Reset();
+			KnightDeaths knight = Level(2);
+			knight.transform.position = new Vector3(x, 2, 0);
+			Host.Frames(100);
+			Assert.True(knight.IsDying());
+			Assert.Equal(x == -14 ? 1 : 0, Corpses().Length);
+		}
+	}
+
+	[Fact]
+	public void StakesImpaleTheKnightAndDestroyBodySparesOnlyTheLiving()
+	{
+		KnightDeaths knight = Level(1);
+		GameObject stakes = Trigger("Stakes", 4, 0.5f, typeof(Rigidbody), typeof(AudioSource), typeof(DeathLeaveBodyTrigger));
+		stakes.rigidbody.isKinematic = true;
+		((DeathLeaveBodyTrigger)stakes.GetComponent(typeof(DeathLeaveBodyTrigger))).freezeBody = true;
+		Trigger("Grinder", 1.5f, 0.5f, typeof(DestroyBody));
+		Transform dropped = Corpse(knight, 1.5f, 4);
+		Host.Press(KeyCode.RightArrow);
+		Host.Frames(80);
+		Assert.False(dropped);
+		Assert.True(knight.IsDying());
+		Assert.Equal(2, Corpses().Single().GetComponents(typeof(HingeJoint)).Length);
+	}
+
+	[Fact]
+	public void KnightSqueezedUnderTheCrusherDiesIntoItsEffect()
+	{
+		KnightDeaths knight = Level(2);
+		knight.transform.position = new Vector3(-8, 0, 0);
+		Host.Frames(60);
+		Assert.True(knight.IsDying());
+		Assert.Equal("Squash Death(Clone)", Parent(Corpses().Single()));
+	}
+
+	[Fact]
+	public void KnightSqueezedUnderAMovingPlatformLeavesAPlainBody()
+	{
+		KnightDeaths knight = Level(1);
+		GameObject lift = Box("Lift", new Vector3(0, 2.6f, 0), new Vector3(2, 1, 2));
+		lift.tag = "MovingPlatform";
+		lift.AddComponent(typeof(Rigidbody));
+		lift.rigidbody.isKinematic = true;
+		for (int i = 0; i < 30 && !knight.IsDying(); i++) {
+			lift.rigidbody.MovePosition(lift.transform.position + Vector3.down * 0.05f);
+			Host.Frame();
+		}
+		Assert.True(knight.IsDying());
+		Assert.Equal("", Parent(Corpses().Single()));
+	}
+
+	[Fact]
+	public void ConveyorCarriesItsPlatesRoundTheLoopUntilInputOn()
+	{
+		GameObject belt = new GameObject("Conveyor");
+		var conveyor = (ConveyorController)belt.AddComponent(typeof(ConveyorController));
+		GameObject dummy = Prefab("Dummy", typeof(MeshRenderer), typeof(Rigidbody));
+		dummy.rigidbody.isKinematic = true;
+		conveyor.dummyPrefab = dummy.transform;
+		conveyor.connectorPrefab = Prefab("Link", typeof(LineRenderer), typeof(LineFollowTarget)).transform;
+		GameObject plate = Prefab("Plate", typeof(MeshRenderer));
+		plate.renderer.meshSize = new Vector3(2, 0.2f, 1);
+		conveyor.conveyorObjectsList = new[] { new ConveyorController.ConveyorAttachInfo { @object = plate.transform } };
+		conveyor.pointA = new Vector3(-3, 0, 0);
+		conveyor.pointB = new Vector3(3, 0, 0);
+		conveyor.SetRadius(1);
+		Host.Frame();
+		// Loop of 2 pi + 12: nine whole plates of 2 and a part make ten slots.
+		Assert.Equal(10, belt.transform.childCount);
+		Transform first = belt.transform.GetChild(0), last = belt.transform.GetChild(9);
+		Assert.Equal("Plate(Clone)", first.GetChild(0).name);
+		Vector3 start = first.position;
+		Host.Frames(10);
+		float along = 0.2f * 10 * 0.02f * (2 * Mathf.PI + 12);
+		Assert.Equal(start.x - along, first.position.x, 2);
+		Assert.Equal(1f, first.position.y, 3);
+		var line = (LineRenderer)first.GetComponentInChildren(typeof(LineRenderer));
+		Assert.Equal(new[] { first.position, last.position }, line.positions);
+		belt.SendMessage("InputOn");
+		start = first.position;
+		Host.Frames(10);
+		Assert.Equal(start, first.position);
+	}
+
+	[Fact]
+	public void KnightTouchingTheCurrentBecomesAConductingCorpse()
+	{
+		KnightDeaths knight = Level(1);
+		ConductingCorpse(knight);
+		GameObject source = Trigger("Source", 3, 1, typeof(LineRenderer), typeof(ElectricConductor), typeof(ElectricalController));
+		knight.transform.position = new Vector3(2.5f, 0, 0);
+		Host.Frames(5);
+		Assert.False(knight.IsDying());	// stopped at the start
+		source.SendMessage("InputOn");
+		Host.Frames(5);
+		CorpseController corpse = Corpses().Single();
+		Assert.True(corpse.rigidbody.isKinematic);
+		var conductor = (ElectricConductor)corpse.GetComponentInChildren(typeof(ElectricConductor));
+		Assert.True(conductor.enabled);
+		Assert.Equal(new object[] { source }, conductor.connectedConductors.ToArray());
+		Assert.Contains("Adding new conductor, power = True and number of links is 1", Host.log);
+		// A wire dropped on the body joins through it.
+		Wire(2.5f, 4);
+		Host.Frames(60);
+		Assert.Contains("Adding new conductor, power = True and number of links is 2", Host.log);
+	}
+
+	[Fact]
+	public void ConductorsWithoutASourceHaveNoPower()
+	{
+		Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(10, 1, 4));
+		Wire(0, 0.5f);
+		Wire(0, 3);
+		Host.Frames(60);
+		Assert.Contains("Adding new conductor, power = False and number of links is 1", Host.log);
+		Assert.DoesNotContain(Host.log, l => l.Contains("power = True"));
+	}
+
+	static FlamethrowerController Thrower(float x, bool startAsStopped)
+	{
+		GameObject flame = Prefab("Flame", typeof(FlamethrowerProjectileController));
+		flame.rigidbody.useGravity = false;
+		((FlamethrowerProjectileController)flame.GetComponent(typeof(FlamethrowerProjectileController))).deathEffect = Prefab("Burn", typeof(DeathEffect));
+		GameObject go = new GameObject("Thrower");
+		go.transform.position = new Vector3(x, 1, 0);
+		go.transform.rotation = Quaternion.Euler(0, -90, 0);	// firing along -x
+		var thrower = (FlamethrowerController)go.AddComponent(typeof(FlamethrowerController));
+		thrower.startAsStopped = startAsStopped;
+		thrower.projectile = flame.transform;
+		thrower.projectileSpeed = 4;
+		thrower.particlePlane = new GameObject("Plane");
+		thrower.objectsEnabledWhileFiring = thrower.objectsEnabledWhileIdle = new Transform[0];
+		return thrower;
+	}
+
+	static List<Component> Flames() { return Object.FindObjectsOfType(typeof(FlamethrowerProjectileController)).Cast<Component>().ToList(); }
+
+	[Fact]
+	public void FlamethrowerFiresGrowingFlamesAtItsDelayThatKillTheKnight()
+	{
+		KnightDeaths knight = Level(1);
+		Thrower(4, false);
+		Host.Frame();
+		Component flame = Flames().Single();
+		Host.Frames(10);
+		// 0.2 s of a life of range 5 / speed 4.
+		Assert.Equal(Mathf.Lerp(0.5f, 1f, 0.2f / 1.25f), ((SphereCollider)flame.collider).radius, 2);
+		Assert.Equal(4 - 4 * 0.22f, flame.transform.position.x, 1);
+		Host.Frames(14);
+		Assert.Single(Flames());
+		Host.Frames(2);
+		Assert.Equal(2, Flames().Count);
+		Host.Frames(20);
+		Assert.True(knight.IsDying());
+		Assert.Equal("Burn(Clone)", Parent(Corpses().Single()));
+	}
+
+	[Fact]
+	public void StoppedFlamethrowerFiresOnlyWhileItsInputIsOn()
+	{
+		FlamethrowerController thrower = Thrower(0, true);
+		Host.Frames(30);
+		Assert.Empty(Flames());
+		thrower.SendMessage("InputOn");
+		Host.Frames(2);
+		Assert.Single(Flames());
+		thrower.SendMessage("InputOff");
+		Host.Frames(70);
+		Assert.Empty(Flames());
+	}
+
+	[Fact]
+	public void FurnacePowersItsObjectsForItsTimerAfterEachVictim()
+	{
+		KnightDeaths knight = Level(1);
+		GameObject source = Trigger("Source", -5, 5, typeof(LineRenderer), typeof(ElectricConductor), typeof(ElectricalController));
+		var furnace = (FurnaceController)Trigger("Furnace", 3, 1, typeof(FurnaceController)).GetComponent(typeof(FurnaceController));
+		furnace.deathEffect = Prefab("Burn", typeof(DeathEffect));
+		furnace.timerLength = 1;
+		furnace.triggeredObjects = new[] { source };
+		var lightning = (LineRenderer)source.GetComponent(typeof(LineRenderer));
+		knight.transform.position = new Vector3(2.5f, 0, 0);
+		Host.Frames(2);
+		Assert.True(lightning.enabled);
+		Assert.Equal("Burn(Clone)", Parent(Corpses().Single()));
+		Host.Frames(30);
+		Corpse(knight, 3, 2);	// falls in 0.3 s later
+		Host.Frames(50);
+		Assert.True(lightning.enabled);
+		Host.Frames(20);
+		Assert.False(lightning.enabled);
+	}
+
+	[Fact]
+	public void LinearCrusherCyclesItsStatesAndSquashesCorpses()
+	{
+		KnightDeaths knight = Level(2);
+		var crusher = (LinearCrusherController)Object.FindObjectOfType(typeof(LinearCrusherController));
+		crusher.impactEffect = Prefab("Impact").transform;
+		Transform corpse = Corpse(knight, -8, 0);
+		var states = new List<CrusherState> { crusher.GetState() };
+		var effects = new List<string>();
+		for (int i = 0; i < 140; i++) {
+			Host.Frame();
+			if (crusher.GetState() == states.Last()) continue;
+			states.Add(crusher.GetState());
+			if (states.Last() == CrusherState.Pressing) effects.Add(Count("Impact") + " " + Count("One shot audio"));
+		}
+		Assert.Equal(new[] { "1 1", "2 1" }, effects);
+		Assert.Equal(new[] { CrusherState.Crushing, CrusherState.Pressing, CrusherState.Rechambering, CrusherState.Ready, CrusherState.Crushing, CrusherState.Pressing }, states);
+		Assert.Equal("Squash Death(Clone)", Parent(corpse));
+	}
+
+	[Fact]
+	public void OncePerInputLinearCrusherRunsOneCycle()
+	{
+		KnightDeaths knight = Level(2);
+		var crusher = (LinearCrusherController)Object.FindObjectOfType(typeof(LinearCrusherController));
+		crusher.style = CrusherStyle.OncePerInput;
+		crusher.SendMessage("InputOff");
+		Host.Frames(150);
+		Assert.Equal(CrusherState.Ready, crusher.GetState());
+		crusher.SendMessage("InputOn");
+		var seen = new HashSet<CrusherState>();
+		for (int i = 0; i < 150; i++) { Host.Frame(); seen.Add(crusher.GetState()); }
+		Assert.Equal(4, seen.Count);
+		Assert.Equal(CrusherState.Ready, crusher.GetState());
+		Host.Frames(100);
+		Assert.Equal(CrusherState.Ready, crusher.GetState());
+	}
+
+	[Fact]
+	public void OldCrusherFallsAfterItsReadyTimeCrushingWhatItMeetsOncePerInput()
+	{
+		KnightDeaths knight = Level(1);
+		knight.transform.position = new Vector3(3, 0, 0);
+		GameObject go = new GameObject("Old Crusher");
+		go.SetActive(false);
+		((BoxCollider)go.AddComponent(typeof(BoxCollider))).size = new Vector3(2, 1, 2);
+		var crusher = (OldCrusherController)go.AddComponent(typeof(OldCrusherController));
+		crusher.restPoint = new GameObject("Rest");
+		crusher.restPoint.transform.position = new Vector3(3, 5, 0);
+		crusher.crushPoint = new GameObject("Crush");
+		crusher.crushPoint.transform.position = new Vector3(3, 0.5f, 0);
+		crusher.impactEffect = Prefab("Impact").transform;
+		crusher.crusherStyle = OldCrusherController.CrusherStyle.OncePerInput;
+		go.SetActive(true);
+		go.SendMessage("InputOn");
+		Host.Frames(50);	// ready for 1 s
+		Assert.Equal(5f, go.transform.position.y);
+		Host.Frames(30);	// crushing for 0.5 s
+		Assert.True(knight.IsDying());
+		Assert.Equal(0.5f, go.transform.position.y);
+		Assert.Equal(1, Count("Impact"));
+		Host.Frames(300);	// pressing 0.5 s, rechambering 2 s, then it waits
+		Assert.Equal(5f, go.transform.position.y);
+		Assert.Equal(1, Count("Impact"));
 	}
 }

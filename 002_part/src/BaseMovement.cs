@@ -32,6 +32,4 @@ public class BaseMovement {
 	// seconds since the humanoid last stood on firm ground
 	[System.NonSerialized]
 	public float hangTime = 0;
-	[System.NonSerialized]
-	public float verticalSpeed = 0;
 }

@@ -556,7 +556,7 @@ public class KnightController : HumanoidController
 		bool currentlySmoothGravity = cInput.GetButton ("Jump");
 		
 		// See if we've reached the top of our jump
-		if (jump.jumping && !jump.reachedApex && movement.verticalSpeed <= 0)
+		if (jump.jumping && !jump.reachedApex && objRigidbody.velocity.y <= 0)
 		{
 			jump.reachedApex = true;
 			SendMessage ("DidJumpReachApex", SendMessageOptions.DontRequireReceiver);

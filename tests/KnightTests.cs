@@ -1,0 +1,291 @@
+using System;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class KnightTests : GameTest
+{
+	class Mover : MonoBehaviour { public Vector3 v; void FixedUpdate() { rigidbody.MovePosition(rigidbody.position + v * Time.deltaTime); } }
+	class Got : MonoBehaviour { public int on; void InputOn() { on++; } }
+
+	static T Add<T>(GameObject go) where T : Component { return (T)go.AddComponent(typeof(T)); }
+	static T Get<T>(Component c) where T : Component { return (T)c.GetComponent(typeof(T)); }
+	static Vector3 V(float x, float y) { return new Vector3(x, y, 0); }
+	static int Count(string name) { return Array.FindAll((Transform[])Array.ConvertAll(Object.FindObjectsOfType(typeof(Transform)), o => (Transform)o), t => t.name == name).Length; }
+
+	// The example's level 1 with its keys set as MainController sets them; `build` adds to it before
+	// the camera's opening spawns the knight at `spawn`.
+	static KnightController Level(Vector3 spawn, Action build = null)
+	{
+		Scenes.Register();
+		Host.LoadScene(1);
+		GameObject.Find("Spawn Point").transform.position = spawn;
+		var main = Add<MainController>(new GameObject("Main Controller"));
+		main.enabled = false;
+		main.SetDefaultButtons();
+		if (build != null) build();
+		Host.Frames(40);
+		return Get<KnightController>(GameObject.FindWithTag("Player").transform);
+	}
+
+	// A trigger out of the knight's ground and wall casts.
+	static GameObject Zone(Vector3 pos, float size)
+	{
+		GameObject go = Box("Zone", pos, Vector3.one * size, true);
+		go.layer = 2;
+		return go;
+	}
+
+	static float Peak(KnightController k, int frames)
+	{
+		float top = k.transform.position.y;
+		for (int i = 0; i < frames; i++) { Host.Frame(); top = Mathf.Max(top, k.transform.position.y); }
+		return top;
+	}
+
+	[Fact]
+	public void RightRunsAndTurnsRightHeldJumpRisesHigherThanATapAndLands()
+	{
+		var k = Level(Vector3.zero);
+		Host.Press(KeyCode.RightArrow);
+		Host.Frames(25);
+		Host.Release(KeyCode.RightArrow);
+		Assert.True(k.transform.position.x > 1.5f);
+		Assert.True(k.transform.forward.x > 0.99f);
+		Host.Press(KeyCode.Space);
+		Assert.True(Peak(k, 25) > 2.5f);
+		Host.Release(KeyCode.Space);
+		Host.Frames(40);
+		Assert.True(k.IsGrounded());
+		Assert.Equal(0, k.transform.position.y, 1);
+		Host.Tap(KeyCode.Space);
+		Assert.True(Peak(k, 40) < 1.5f);
+	}
+
+	[Fact]
+	public void KnightOnAMovingKinematicPlatformIsCarried()
+	{
+		Rigidbody platform = null;
+		var k = Level(V(-10, 3), () => {
+			platform = Add<Rigidbody>(Box("Platform", V(-10, 2), new Vector3(3, 1, 4)));
+			platform.isKinematic = true;
+			Add<Mover>(platform.gameObject).v = V(2, 0);
+		});
+		Assert.True(k.IsGrounded());
+		float offset = k.transform.position.x - platform.position.x;
+		Host.Frames(75);
+		Assert.True(platform.position.x > -7.5f);
+		Assert.Equal(offset, k.transform.position.x - platform.position.x, 0);
+		Assert.Equal(2.5f, k.transform.position.y, 1);
+	}
+
+	[Fact]
+	public void RisingPastAGrabPointDoesNotClingFallingIntoOneDoesAndDownLetsGo()
+	{
+		GameObject high = null;
+		var k = Level(Vector3.zero, () => {
+			Zone(V(1.2f, 2.6f), 0.4f).AddComponent(typeof(GrabbableObject));
+			(high = Zone(V(4.2f, 3.8f), 1)).AddComponent(typeof(GrabbableObject));
+		});
+		Host.Press(KeyCode.RightArrow);
+		Host.Press(KeyCode.Space);
+		Host.Frames(35);
+		Host.Release(KeyCode.RightArrow);
+		Host.Release(KeyCode.Space);
+		Assert.Equal(high.transform, k.GetGrabTarget());
+		Assert.True(Vector3.Distance(high.transform.position + V(-1.5f, -1.5f), k.transform.position) < 0.05f);
+		Host.Press(KeyCode.DownArrow);
+		Host.Frames(30);
+		Assert.False(k.IsGrabbing());
+		Assert.True(k.IsGrounded());
+	}
+
+	[Fact]
+	public void KnightHangsOnASpringFromAHangableObjectUntilDownIsHeld()
+	{
+		Rigidbody hook = null;
+		var k = Level(Vector3.zero, () => {
+			GameObject go = Zone(V(0, 4), 3);
+			Add<HangableObject>(go).offset = V(0, -2);
+			(hook = Add<Rigidbody>(go)).isKinematic = true;
+		});
+		Host.Press(KeyCode.Space);
+		Host.Frames(10);
+		Host.Release(KeyCode.Space);
+		Host.Frames(50);
+		Assert.Equal(hook, Get<SpringJoint>(k).connectedBody);
+		Assert.Equal(2, k.transform.position.y, 0);
+		Host.Press(KeyCode.DownArrow);
+		Host.Frames(40);
+		Assert.False(k.GetComponent(typeof(Joint)));
+		Assert.True(k.IsGrounded());
+	}
+
+	[Fact]
+	public void KnightStandingOffABeamsCentreIsPulledBackToBalance()
+	{
+		var k = Level(V(-5.4f, 2), () => Box("Beam", V(-6, 0.25f), new Vector3(3, 0.5f, 4)).AddComponent(typeof(BalanceObject)));
+		Host.Frames(60);
+		Assert.Equal(KnightController.GrabStyle.Balance, k.GetGrabStyle());
+		Assert.True(k.IsGrabbing());
+		Assert.InRange(k.transform.position.x, -6.3f, -5.7f);
+	}
+
+	[Fact]
+	public void JumpSetsTheAnimatorsOneFrameEventAndDropsDustAtTakeOffAndLanding()
+	{
+		var k = Level(Vector3.zero);
+		var animator = Get<Animator>(k);
+		int dust = Count("Dust Puff(Clone)");
+		Host.Press(KeyCode.RightArrow);
+		Host.Frames(20);
+		Assert.True(animator.GetFloat("Speed") > 4 && animator.GetBool("PushForward"));
+		Host.Press(KeyCode.Space);
+		Host.Frames(2);
+		Assert.True(animator.GetBool("EventJumping"));
+		Assert.Equal(dust + 1, Count("Dust Puff(Clone)"));
+		Host.Frame();
+		Assert.False(animator.GetBool("EventJumping") || animator.GetBool("Grounded"));
+		Host.Release(KeyCode.Space);
+		Host.Frames(60);
+		Assert.True(animator.GetBool("Grounded"));
+		Assert.Equal(dust + 2, Count("Dust Puff(Clone)"));
+	}
+
+	[Fact]
+	public void FeetLandingOnASoundingSurfacePlayItsSoundElseAStoneStep()
+	{
+		AudioClip thump = SoundUtilities.GetTrap("crush_thump");
+		var k = Level(V(-10, 2), () => Add<CollisionSoundEffect>(Box("Crate", V(-10, 0.5f), V(2, 1))).collisionSounds = new[] { thump });
+		AudioSource foot = Get<AudioSource>(Get<KnightAnimation>(k).leftFoot);
+		Assert.Equal(thump, foot.clip);
+		Assert.True(foot.isPlaying);
+		Host.Press(KeyCode.LeftArrow);
+		Host.Frames(30);
+		Assert.StartsWith("stone_step", foot.clip.name);
+	}
+
+	[Fact]
+	public void TrapLeavesAPosedCorpseCountsTheDeathScattersTheWeaponAndJumpRespawnsANewKnight()
+	{
+		MainController.deathsInLevel = 0;
+		var k = Level(Vector3.zero, () => Zone(V(3, 1), 1).AddComponent(typeof(DeathLeaveBodyTrigger)));
+		KnightComponents before = k.GetKnightParts();
+		Transform biped = k.transform.Find("KnightBiped");
+		Host.Press(KeyCode.RightArrow);
+		for (int i = 0; i < 60 && !GameObject.Find("Knight Corpse(Clone)"); i++) Host.Frame();
+		Host.Release(KeyCode.RightArrow);
+		Transform corpse = GameObject.Find("Knight Corpse(Clone)").transform;
+		Assert.Equal(biped.position, corpse.position);
+		Assert.Equal(biped.rotation, corpse.Find("KnightBiped").rotation);
+		Assert.Equal(1, MainController.deathsInLevel);
+		Assert.False(biped.Find("KnightHead").renderer.enabled);
+		Host.Frames(10);
+		Transform weapon = GameObject.Find("Weapon_SwordBase(Clone)").transform;
+		Assert.Null(weapon.parent);
+		Assert.True(weapon.rigidbody.velocity.magnitude > 1);
+		Host.Frames(50);
+		Assert.False(biped.Find("KnightHead").renderer.enabled);
+		Host.Tap(KeyCode.Space);
+		Host.Frames(2);
+		Assert.True(biped.Find("KnightHead").renderer.enabled);
+		Assert.Equal(0, k.transform.position.x, 1);
+		Assert.NotSame(before, k.GetKnightParts());
+		Assert.Equal(k.GetKnightParts().GetName(), Get<TextMesh>(GameObject.Find("Knight Name").transform).text);
+	}
+
+	[Fact]
+	public void HeldRespawnWaitsForAllowRespawnAndAPermanentDeathDestroysTheKnight()
+	{
+		var k = Level(V(2, 0));
+		k.SendMessage("HoldRespawn");
+		k.SendMessage("OnDeathLeaveBody");
+		Host.Frames(5);
+		Host.Tap(KeyCode.Space);
+		Host.Frames(5);
+		Assert.True(Get<KnightDeaths>(k).IsDying());
+		k.SendMessage("AllowRespawn");
+		Host.Frames(5);
+		Host.Tap(KeyCode.Space);
+		Host.Frames(5);
+		Assert.False(Get<KnightDeaths>(k).IsDying());
+		k.SendMessage("OnDeathPermanent");
+		Host.RunFor(3);
+		Assert.False(k);
+	}
+
+	static GameObject Skin(string name, Material look)
+	{
+		GameObject root = new GameObject(name);
+		foreach (string part in new[] { "Head", "Arms", "Body", "Legs" }) {
+			GameObject p = new GameObject("Knight" + part);
+			p.transform.parent = root.transform;
+			Add<SkinnedMeshRenderer>(p).sharedMaterial = look;
+		}
+		return root;
+	}
+
+	[Fact]
+	public void SetCharacterSkinDressesTheKnightFromRegisteredSkinsAndABadWeaponWarns()
+	{
+		Material gold = new Material("Gold");
+		Scenes.Register();
+		Host.RegisterPrefab("KnightSkins/Gold", () => Skin("Gold", gold));
+		GameObject knight = Skin("Knight", null);
+		new GameObject("KnightWeaponDummy").transform.parent = knight.transform;
+		SetCharacterSkin skin = Add<SetCharacterSkin>(knight);
+		skin.head = "Gold";
+		Host.Frame();
+		Assert.Equal(gold, knight.transform.Find("KnightHead").renderer.sharedMaterial);
+		Assert.NotEqual(gold, knight.transform.Find("KnightLegs").renderer.sharedMaterial);
+		Assert.Equal("Weapon_SwordBase(Clone)", knight.transform.Find("KnightWeaponDummy").GetChild(0).name);
+		skin.weapon = "Nope";
+		skin.Start();
+		Assert.Contains("Warning: Weapon name \"Nope\" is invalid.", Host.log);
+		Host.Frame();
+		Assert.Equal(0, knight.transform.Find("KnightWeaponDummy").childCount);
+	}
+
+	[Fact]
+	public void NpcWalksToItsTargetInTheTimeAskedRunningThenIdle()
+	{
+		Scenes.Register();
+		GameObject npc = Skin("NPC", null);
+		new GameObject("KnightWeaponDummy").transform.parent = npc.transform;
+		Add<Animation>(npc);
+		NPCController control = Add<NPCController>(npc);
+		Add<NPCAnimation>(npc);
+		GameObject target = new GameObject("Target");
+		target.transform.position = V(4, 0);
+		Host.Frame();
+		control.StartCoroutine(control.MoveTo(target, 0.4f));
+		Host.RunFor(0.2f);
+		Assert.InRange(npc.transform.position.x, 1.6f, 2.4f);
+		Assert.True(npc.animation.IsPlaying("KnightRun"));
+		Host.RunFor(0.25f);
+		Assert.Equal(target.transform.position, npc.transform.position);
+		Assert.False(control.IsMoving());
+		Assert.True(npc.animation.IsPlaying("KnightIdle") && !npc.animation.IsPlaying("KnightRun"));
+	}
+
+	[Fact]
+	public void CartShowsOneBodyPerDeathInTheLevelThenFinishesLoading()
+	{
+		MainController.deathsInLevel = 2;
+		GameObject cart = new GameObject("Cart");
+		Animator animator = Add<Animator>(cart);
+		Got[] bodies = new Got[3];
+		for (int i = 0; i < 3; i++) {
+			bodies[i] = Add<Got>(new GameObject("Body"));
+			bodies[i].transform.parent = cart.transform;
+		}
+		CartKnightScript script = Add<CartKnightScript>(cart);
+		script.bodyTargetName = "Body";
+		Host.RunFor(1.1f);
+		Assert.Equal(1, bodies[0].on);
+		Assert.False(animator.GetBool("LoadingFinished"));
+		Host.RunFor(0.3f);
+		Assert.Equal(new[] { 1, 1, 0 }, Array.ConvertAll(bodies, b => b.on));
+		Assert.True(animator.GetBool("LoadingFinished"));
+	}
+}
