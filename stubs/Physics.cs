@@ -386,11 +386,9 @@ namespace UnityEngine
 				if (ra != a) continue;
 				foreach (var (cb, rb) in solid) {
 					if (rb == a || Nested(a, rb)) continue;
-					Bounds ba = ca.WorldBounds(), bb = cb.WorldBounds();
-					int axis;
+					Vector3 n;
 					float depth;
-					if (Overlap(ba, bb, out axis, out depth) <= 0) continue;
-					Vector3 n = Unit(axis, Ax(ba.center, axis) >= Ax(bb.center, axis) ? 1 : -1);
+					if (!Push(ca, cb, out n, out depth)) continue;
 					float ia = 1 / a.mass, ib = rb && !rb.isKinematic ? 1 / rb.mass : 0, share = ia / (ia + ib);
 					if (ib > 0 && Braced(a, n, solid)) share = 0;
 					else if (ib > 0 && Braced(rb, -n, solid)) share = 1;
@@ -404,6 +402,30 @@ namespace UnityEngine
 					if (ib > 0) rb.Nudge(-n * depth * (1 - share), -change * (1 - share));
 				}
 			}
+		}
+
+		// Which way and how far collider a is pushed out of b: along x or y, but an upright capsule meets
+		// what lies past its straight part with its round end, which rides over edges it presses into.
+		static bool Push(Collider ca, Collider cb, out Vector3 n, out float depth)
+		{
+			Bounds ba = ca.WorldBounds(), bb = cb.WorldBounds();
+			int axis;
+			n = Vector3.zero;
+			if (Overlap(ba, bb, out axis, out depth) <= 0) return false;
+			float r = ba.extents.x;
+			if (ca is CapsuleCollider && ba.size.y > ba.size.x && (bb.max.y < ba.min.y + r || bb.min.y > ba.max.y - r)) {
+				Vector3 end = new Vector3(ba.center.x, bb.max.y < ba.min.y + r ? ba.min.y + r : ba.max.y - r, ba.center.z);
+				Vector3 d = end - Closest(bb, end);
+				d.z = 0;
+				if (d.magnitude >= r) return false;
+				if (d.magnitude > 1e-4f) {
+					n = d.normalized;
+					depth = r - d.magnitude;
+					return true;
+				}
+			}
+			n = Unit(axis, Ax(ba.center, axis) >= Ax(bb.center, axis) ? 1 : -1);
+			return true;
 		}
 
 		// A body touching something immovable on the side it would be pushed to cannot give way: a

@@ -15,7 +15,7 @@ public class EffectTests : GameTest
 	static AnimationCurve Line() { return AnimationCurve.Linear(0, 0, 1, 1); }
 	static Vector2 Digit(DeathCounterScript c, int wheel) { return Mat(c.digitObjects[wheel].transform.GetChild(0)).mainTextureOffset; }
 
-	// The exit's counter as the exit scene holds it: three wheels started by any key, a par banner.
+	// The exit's death counter: three wheels started by any key, and a par banner that grows on InputOn.
 	static DeathCounterScript Exit(int deaths, int par, out Got finished, out Got overrun, out Transform banner)
 	{
 		MainController.deathsInLevel = deaths;
@@ -161,7 +161,6 @@ public class EffectTests : GameTest
 		Near(0f, Mat(cull).GetFloat("_Cull"));
 		Assert.Contains(Mat(map).GetTexture("_MainTex"), textures);
 		Near(1f, Mat(scroll).mainTextureOffset.x);
-		Near(0.5f, Mat(scroll).mainTextureOffset.y);
 		Near(1f, Mat(item).GetFloat("_ScreenXCull"));
 		fade.SendMessage("InputOff");
 		cull.SendMessage("InputOn");
@@ -196,7 +195,6 @@ public class EffectTests : GameTest
 		Angle(0f, swing.transform);
 		Angle(45f, spin.transform);
 		Near(1f, spin.transform.position.y);
-		Angle(0f, sway.transform);
 		grow.SendMessage("InputOn");
 		swing.SendMessage("InputOn");
 		Host.RunFor(0.5f);

@@ -11,7 +11,12 @@ public class KnightTests : GameTest
 	static T Add<T>(GameObject go) where T : Component { return (T)go.AddComponent(typeof(T)); }
 	static T Get<T>(Component c) where T : Component { return (T)c.GetComponent(typeof(T)); }
 	static Vector3 V(float x, float y) { return new Vector3(x, y, 0); }
-	static int Count(string name) { return Array.FindAll((Transform[])Array.ConvertAll(Object.FindObjectsOfType(typeof(Transform)), o => (Transform)o), t => t.name == name).Length; }
+	static int Count(string name)
+	{
+		int n = 0;
+		foreach (Transform t in Object.FindObjectsOfType(typeof(Transform))) if (t.name == name) n++;
+		return n;
+	}
 
 	// The example's level 1 with its keys set as MainController sets them; `build` adds to it before
 	// the camera's opening spawns the knight at `spawn`.
@@ -27,6 +32,8 @@ public class KnightTests : GameTest
 		Host.Frames(40);
 		return Get<KnightController>(GameObject.FindWithTag("Player").transform);
 	}
+
+	static GameObject Block(string name, float x, float y, float w, float h) { return Box(name, V(x, y), new Vector3(w, h, 4)); }
 
 	// A trigger out of the knight's ground and wall casts.
 	static GameObject Zone(Vector3 pos, float size)
@@ -63,11 +70,24 @@ public class KnightTests : GameTest
 	}
 
 	[Fact]
+	public void RunningClimbsALowStepButAWallStopsIt()
+	{
+		var k = Level(Vector3.zero, () => {
+			Block("Step", 5, 0.2f, 4, 0.4f);
+			Block("Wall", 7.5f, 1.5f, 1, 3);
+		});
+		Host.Press(KeyCode.RightArrow);
+		Host.Frames(60);
+		Assert.Equal(0.4f, k.transform.position.y, 2);
+		Assert.Equal(6.5f, k.transform.position.x, 1);
+	}
+
+	[Fact]
 	public void KnightOnAMovingKinematicPlatformIsCarried()
 	{
 		Rigidbody platform = null;
 		var k = Level(V(-10, 3), () => {
-			platform = Add<Rigidbody>(Box("Platform", V(-10, 2), new Vector3(3, 1, 4)));
+			platform = Add<Rigidbody>(Block("Platform", -10, 2, 3, 1));
 			platform.isKinematic = true;
 			Add<Mover>(platform.gameObject).v = V(2, 0);
 		});
@@ -124,7 +144,7 @@ public class KnightTests : GameTest
 	[Fact]
 	public void KnightStandingOffABeamsCentreIsPulledBackToBalance()
 	{
-		var k = Level(V(-5.4f, 2), () => Box("Beam", V(-6, 0.25f), new Vector3(3, 0.5f, 4)).AddComponent(typeof(BalanceObject)));
+		var k = Level(V(-5.4f, 2), () => Block("Beam", -6, 0.25f, 3, 0.5f).AddComponent(typeof(BalanceObject)));
 		Host.Frames(60);
 		Assert.Equal(KnightController.GrabStyle.Balance, k.GetGrabStyle());
 		Assert.True(k.IsGrabbing());
@@ -156,7 +176,7 @@ public class KnightTests : GameTest
 	public void FeetLandingOnASoundingSurfacePlayItsSoundElseAStoneStep()
 	{
 		AudioClip thump = SoundUtilities.GetTrap("crush_thump");
-		var k = Level(V(-10, 2), () => Add<CollisionSoundEffect>(Box("Crate", V(-10, 0.5f), V(2, 1))).collisionSounds = new[] { thump });
+		var k = Level(V(-10, 2), () => Add<CollisionSoundEffect>(Block("Crate", -10, 0.5f, 2, 1)).collisionSounds = new[] { thump });
 		AudioSource foot = Get<AudioSource>(Get<KnightAnimation>(k).leftFoot);
 		Assert.Equal(thump, foot.clip);
 		Assert.True(foot.isPlaying);
@@ -166,32 +186,43 @@ public class KnightTests : GameTest
 	}
 
 	[Fact]
-	public void TrapLeavesAPosedCorpseCountsTheDeathScattersTheWeaponAndJumpRespawnsANewKnight()
+	public void TrapLeavesAPosedCorpseHidesAndCountsTheKnightAndScattersItsWeapon()
 	{
 		MainController.deathsInLevel = 0;
 		var k = Level(Vector3.zero, () => Zone(V(3, 1), 1).AddComponent(typeof(DeathLeaveBodyTrigger)));
-		KnightComponents before = k.GetKnightParts();
 		Transform biped = k.transform.Find("KnightBiped");
 		Host.Press(KeyCode.RightArrow);
 		for (int i = 0; i < 60 && !GameObject.Find("Knight Corpse(Clone)"); i++) Host.Frame();
-		Host.Release(KeyCode.RightArrow);
 		Transform corpse = GameObject.Find("Knight Corpse(Clone)").transform;
 		Assert.Equal(biped.position, corpse.position);
 		Assert.Equal(biped.rotation, corpse.Find("KnightBiped").rotation);
-		Assert.Equal(1, MainController.deathsInLevel);
 		Assert.False(biped.Find("KnightHead").renderer.enabled);
+		Assert.Equal(1, MainController.deathsInLevel);
+		Assert.StartsWith(k.GetKnightParts().GetIsMale() ? "male_death" : "female_death", k.audio.clip.name);
 		Host.Frames(10);
 		Transform weapon = GameObject.Find("Weapon_SwordBase(Clone)").transform;
 		Assert.Null(weapon.parent);
 		Assert.True(weapon.rigidbody.velocity.magnitude > 1);
+	}
+
+	[Fact]
+	public void DeadKnightWaitsForJumpThenRespawnsAtTheSpawnPointAsANewNamedKnight()
+	{
+		var k = Level(Vector3.zero);
+		KnightComponents before = k.GetKnightParts();
+		Transform spawn = GameObject.Find("Spawn Point").transform, strike = GameObject.Find("Name Strike").transform;
+		k.transform.position = V(3, 0);
+		k.SendMessage("OnDeath");
 		Host.Frames(50);
-		Assert.False(biped.Find("KnightHead").renderer.enabled);
+		Assert.True(strike.renderer.enabled);
+		Assert.Equal(3, k.transform.position.x, 1);
 		Host.Tap(KeyCode.Space);
 		Host.Frames(2);
-		Assert.True(biped.Find("KnightHead").renderer.enabled);
+		Assert.False(Get<KnightDeaths>(k).IsDying() || strike.renderer.enabled);
 		Assert.Equal(0, k.transform.position.x, 1);
+		Assert.Equal(2, spawn.childCount);
 		Assert.NotSame(before, k.GetKnightParts());
-		Assert.Equal(k.GetKnightParts().GetName(), Get<TextMesh>(GameObject.Find("Knight Name").transform).text);
+		Assert.Equal(k.GetKnightParts().GetName(), Get<TextMesh>(strike.parent).text);
 	}
 
 	[Fact]
@@ -214,13 +245,14 @@ public class KnightTests : GameTest
 		Assert.False(k);
 	}
 
+	// A body with the four skinned parts a skin dresses and the weapon's holder.
 	static GameObject Skin(string name, Material look)
 	{
 		GameObject root = new GameObject(name);
-		foreach (string part in new[] { "Head", "Arms", "Body", "Legs" }) {
-			GameObject p = new GameObject("Knight" + part);
+		foreach (string part in new[] { "KnightHead", "KnightArms", "KnightBody", "KnightLegs", "KnightWeaponDummy" }) {
+			GameObject p = new GameObject(part);
 			p.transform.parent = root.transform;
-			Add<SkinnedMeshRenderer>(p).sharedMaterial = look;
+			if (part != "KnightWeaponDummy") Add<SkinnedMeshRenderer>(p).sharedMaterial = look;
 		}
 		return root;
 	}
@@ -231,19 +263,15 @@ public class KnightTests : GameTest
 		Material gold = new Material("Gold");
 		Scenes.Register();
 		Host.RegisterPrefab("KnightSkins/Gold", () => Skin("Gold", gold));
-		GameObject knight = Skin("Knight", null);
-		new GameObject("KnightWeaponDummy").transform.parent = knight.transform;
-		SetCharacterSkin skin = Add<SetCharacterSkin>(knight);
-		skin.head = "Gold";
+		Transform knight = Skin("Knight", null).transform, bad = Skin("Bad", null).transform;
+		Add<SetCharacterSkin>(knight.gameObject).head = "Gold";
+		Add<SetCharacterSkin>(bad.gameObject).weapon = "Nope";
 		Host.Frame();
-		Assert.Equal(gold, knight.transform.Find("KnightHead").renderer.sharedMaterial);
-		Assert.NotEqual(gold, knight.transform.Find("KnightLegs").renderer.sharedMaterial);
-		Assert.Equal("Weapon_SwordBase(Clone)", knight.transform.Find("KnightWeaponDummy").GetChild(0).name);
-		skin.weapon = "Nope";
-		skin.Start();
+		Assert.Equal(gold, knight.Find("KnightHead").renderer.sharedMaterial);
+		Assert.Equal("KnightLegs", knight.Find("KnightLegs").renderer.sharedMaterial.name);
+		Assert.Equal("Weapon_SwordBase(Clone)", knight.Find("KnightWeaponDummy").GetChild(0).name);
 		Assert.Contains("Warning: Weapon name \"Nope\" is invalid.", Host.log);
-		Host.Frame();
-		Assert.Equal(0, knight.transform.Find("KnightWeaponDummy").childCount);
+		Assert.Equal(0, bad.Find("KnightWeaponDummy").childCount);
 	}
 
 	[Fact]
@@ -251,7 +279,6 @@ public class KnightTests : GameTest
 	{
 		Scenes.Register();
 		GameObject npc = Skin("NPC", null);
-		new GameObject("KnightWeaponDummy").transform.parent = npc.transform;
 		Add<Animation>(npc);
 		NPCController control = Add<NPCController>(npc);
 		Add<NPCAnimation>(npc);

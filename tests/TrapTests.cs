@@ -86,7 +86,7 @@ public class TrapTests : GameTest
 		stakes.rigidbody.isKinematic = true;
 		((DeathLeaveBodyTrigger)stakes.GetComponent(typeof(DeathLeaveBodyTrigger))).freezeBody = true;
 		Trigger("Grinder", 1.5f, 0.5f, typeof(DestroyBody));
-		Transform dropped = Corpse(knight, 1.5f, 4);
+		Transform dropped = Corpse(knight, 1.5f, 1.2f);
 		Host.Press(KeyCode.RightArrow);
 		Host.Frames(80);
 		Assert.False(dropped);
@@ -160,6 +160,7 @@ public class TrapTests : GameTest
 		ConductingCorpse(knight);
 		GameObject source = Trigger("Source", 3, 1, typeof(LineRenderer), typeof(ElectricConductor), typeof(ElectricalController));
 		knight.transform.position = new Vector3(2.5f, 0, 0);
+		GameObject wire = Wire(1.2f, 0.5f);	// where the body will lie against it
 		Host.Frames(5);
 		Assert.False(knight.IsDying());	// stopped at the start
 		source.SendMessage("InputOn");
@@ -168,11 +169,9 @@ public class TrapTests : GameTest
 		Assert.True(corpse.rigidbody.isKinematic);
 		var conductor = (ElectricConductor)corpse.GetComponentInChildren(typeof(ElectricConductor));
 		Assert.True(conductor.enabled);
-		Assert.Equal(new object[] { source }, conductor.connectedConductors.ToArray());
 		Assert.Contains("Adding new conductor, power = True and number of links is 1", Host.log);
-		// A wire dropped on the body joins through it.
-		Wire(2.5f, 4);
-		Host.Frames(60);
+		// The wire the body touches joins through it.
+		Assert.Equal(new object[] { source, wire }, conductor.connectedConductors.ToArray());
 		Assert.Contains("Adding new conductor, power = True and number of links is 2", Host.log);
 	}
 
@@ -255,10 +254,10 @@ public class TrapTests : GameTest
 		Assert.True(lightning.enabled);
 		Assert.Equal("Burn(Clone)", Parent(Corpses().Single()));
 		Host.Frames(30);
-		Corpse(knight, 3, 2);	// falls in 0.3 s later
-		Host.Frames(50);
+		Corpse(knight, 3, 1.6f);	// falls in 0.7 s after the knight
+		Host.Frames(45);
 		Assert.True(lightning.enabled);
-		Host.Frames(20);
+		Host.Frames(25);
 		Assert.False(lightning.enabled);
 	}
 
