@@ -52,10 +52,20 @@ public class FlowTests : GameTest, IDisposable
 		return Time.time;
 	}
 
+	// The title scene with its licence accepted at the Accept button; gives the time the intro starts.
+	static float Title()
+	{
+		Host.LoadScene(0);
+		Host.Frames(2);
+		Host.Click(new Vector2(810, 575));
+		Host.Frame();
+		return Time.time;
+	}
+
 	// From the title's start menu, once the playthrough id came, into level 1 until the knight is in.
 	static void Level1()
 	{
-		Host.LoadScene(0);
+		Title();
 		Wait(() => MainController.playthroughId != "-1");
 		Host.Tap(KeyCode.Return);
 		Host.Frame();
@@ -78,17 +88,16 @@ public class FlowTests : GameTest, IDisposable
 	[Fact]
 	public void TitleIntroRunsItsTimelineThenShowsTheStartMenu()
 	{
-		Host.LoadScene(0);
-		Host.Frame();
+		float start = Title();
 		Assert.True(Find("Knight 1").GetComponent<Animator>().GetBool("Started") && Find("Knight 2").GetComponent<Animator>().GetBool("Started"));
-		Assert.InRange(Until(() => Find("Knight Corpse(Clone)")), 1f, 1.05f);
-		Assert.InRange(Until(() => Find("Flame(Clone)")), 5.8f, 5.85f);
+		Assert.InRange(Until(() => Find("Knight Corpse(Clone)")) - start, 0.99f, 1.05f);
+		Assert.InRange(Until(() => Find("Flame(Clone)")) - start, 5.79f, 5.85f);
 		Assert.Null(Find("Start Menu"));
 		Assert.Equal(Vector3.one, Find("Title Text").transform.localScale);
-		Assert.InRange(Until(() => Find("Dust Puff(Clone)")), 8.85f, 8.92f);
+		Assert.InRange(Until(() => Find("Dust Puff(Clone)")) - start, 8.84f, 8.92f);
 		Assert.NotEqual(new Vector3(0, 3, -15), Camera.main.transform.position);
 		Assert.True(Find("Title Text").transform.localScale.x > 1);
-		Assert.InRange(Until(() => Find("Start Menu")), 8.9f, 8.96f);
+		Assert.InRange(Until(() => Find("Start Menu")) - start, 8.89f, 8.96f);
 		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(MainController)));
 	}
 
@@ -96,7 +105,11 @@ public class FlowTests : GameTest, IDisposable
 	public void AnyKeyShowsTheStartMenuAtOnceAndPauseIsOffInTheTitle()
 	{
 		Host.LoadScene(0);
-		Host.Frames(5);
+		Host.Tap(KeyCode.Return);
+		Host.Frame();
+		Assert.Null(Find("Start Menu"));
+		Host.Click(new Vector2(810, 575));
+		Host.Frames(3);
 		Host.Tap(KeyCode.P);
 		Host.Frame();
 		Assert.NotNull(Find("Start Menu"));
@@ -173,8 +186,7 @@ public class FlowTests : GameTest, IDisposable
 	[Fact]
 	public void FadeLetterboxAndRespawnMessageAreDrawn()
 	{
-		Host.LoadScene(0);
-		Host.Frame();
+		Title();
 		Assert.Equal(1f, GUI.drawn.Last(d => d.rect.height == Screen.height).alpha);
 		Host.RunFor(0.8f);
 		Assert.Equal(0f, GUI.drawn.Last(d => d.rect.height == Screen.height).alpha);

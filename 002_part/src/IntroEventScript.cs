@@ -51,7 +51,6 @@ public class IntroEventScript : MonoBehaviour {
 
 	IEnumerator CheckForLicense() {
 		licenseAccepted = PlayerPrefs.HasKey("licenseAccepted");
-        licenseAccepted = true;
 		// Polled once per frame; the fade-in and intro start only after licenseAccepted turns
 		// true.
 		while (!licenseAccepted) {
