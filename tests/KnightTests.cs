@@ -315,4 +315,78 @@ public class KnightTests : GameTest
 		Assert.Equal(new[] { 1, 1, 0 }, Array.ConvertAll(bodies, b => b.on));
 		Assert.True(animator.GetBool("LoadingFinished"));
 	}
+
+	class Cut : MonoBehaviour { public int n; void Dismember() { n++; } }
+
+	// A moving platform pressed down on the knight until his KillKnightOnCrush sends `message`.
+	static void Squeeze(KnightController k, string message)
+	{
+		Get<KillKnightOnCrush>(k).messageOnKill = message;
+		Rigidbody lift = Add<Rigidbody>(Block("Lift", k.transform.position.x, 2.6f, 2, 1));
+		lift.tag = "MovingPlatform";
+		lift.isKinematic = true;
+		for (int i = 0; i < 30 && !Get<KnightDeaths>(k).IsDying(); i++) {
+			lift.MovePosition(lift.position + Vector3.down * 0.05f);
+			Host.Frame();
+		}
+	}
+
+	[Fact]
+	public void SqueezeSendingDismemberLeavesABodyThatIsToldToFallApart()
+	{
+		var k = Level(V(2, 0));
+		Add<Cut>(Get<KnightDeaths>(k).body.Find("KnightBiped").gameObject);
+		Squeeze(k, "Dismember");
+		Assert.True(Get<KnightDeaths>(k).IsDying());
+		Assert.Equal(1, Get<Cut>(GameObject.Find("Knight Corpse(Clone)").transform.Find("KnightBiped")).n);
+	}
+
+	[Fact]
+	public void SqueezeSendingKillAndFreezeLeavesABodyFrozenWhereItLies()
+	{
+		var k = Level(V(2, 0));
+		Squeeze(k, "KillAndFreeze");
+		Transform corpse = GameObject.Find("Knight Corpse(Clone)").transform;
+		Vector3 at = corpse.position;
+		Host.Frames(20);
+		Assert.True(corpse.rigidbody.isKinematic);
+		Assert.Equal(at, corpse.position);
+	}
+
+	[Fact]
+	public void KnightEatenByTheDragonLeavesNoBodyAndRespawnsOnlyOnceSwallowed()
+	{
+		var k = Level(V(2, 0));
+		var dragon = Add<DragonController>(new GameObject("Dragon"));
+		dragon.StartCoroutine(dragon.EatObject(k.transform));
+		Host.Frames(5);
+		Host.Tap(KeyCode.Space);
+		Host.Frames(5);
+		Assert.True(Get<KnightDeaths>(k).IsDying());
+		Assert.Equal(0, Count("Knight Corpse(Clone)"));
+		Host.RunFor(1);
+		Host.Tap(KeyCode.Space);
+		Host.Frames(2);
+		Assert.False(Get<KnightDeaths>(k).IsDying());
+	}
+
+	[Fact]
+	public void KilledIntoAnEffectTheKnightsWeaponScattersAsTheEffectSays()
+	{
+		var k = Level(V(2, 0));
+		GameObject effect = Host.MakePrefab(() => new GameObject("Burn", typeof(DeathEffect)));
+		DeathEffect settings = (DeathEffect)effect.GetComponent(typeof(DeathEffect));
+		settings.dropVelocity = settings.dropSpin = 0;
+		settings.timeToDrop = 0.5f;
+		var furnace = Add<FurnaceController>(Zone(V(2, 1), 1));
+		furnace.deathEffect = effect;
+		furnace.triggeredObjects = new GameObject[0];
+		Host.Frames(10);
+		Transform weapon = GameObject.Find("Weapon_SwordBase(Clone)").transform;
+		Assert.Null(weapon.parent);
+		Assert.False(weapon.rigidbody);
+		Host.RunFor(0.5f);
+		Assert.Equal(Vector3.zero, weapon.rigidbody.angularVelocity);
+		Assert.Equal(0, weapon.rigidbody.velocity.x);
+	}
 }

@@ -326,4 +326,49 @@ public class TrapTests : GameTest
 		Assert.Equal(5f, go.transform.position.y);
 		Assert.Equal(1, Count("Impact"));
 	}
+
+	[Fact]
+	public void CorpseStillMovingAfterItsTimeToSleepIsPutToSleepAndARestingOneSleepsItsLimbs()
+	{
+		GameObject body = new GameObject("Corpse", typeof(Rigidbody)), limb = new GameObject("Limb", typeof(Rigidbody));
+		var corpse = (CorpseController)body.AddComponent(typeof(CorpseController));
+		corpse.freezableBodies = new[] { body.rigidbody, limb.rigidbody };
+		corpse.timeToSleep = 1;
+		Host.RunFor(0.9f);
+		Assert.False(body.rigidbody.IsSleeping() || limb.rigidbody.IsSleeping());
+		Host.RunFor(0.2f);
+		Assert.True(body.rigidbody.IsSleeping() && limb.rigidbody.IsSleeping());
+		float y = body.transform.position.y;
+		Host.Frames(10);
+		Assert.Equal(y, body.transform.position.y);
+		// Once the body rests on the ground and sleeps, the limb still swinging sleeps with it.
+		Box("Ground", new Vector3(0, y - 1, 0), new Vector3(4, 1, 4));
+		body.AddComponent(typeof(BoxCollider));
+		body.rigidbody.WakeUp();
+		limb.rigidbody.useGravity = false;
+		limb.rigidbody.velocity = Vector3.right;
+		Host.Frames(30);
+		Assert.True(body.rigidbody.IsSleeping() && limb.rigidbody.IsSleeping());
+	}
+
+	[Fact]
+	public void OldCrusherSendingRemoveBodyRemovesTheCorpseItFallsOn()
+	{
+		GameObject go = new GameObject("Old Crusher");
+		go.SetActive(false);
+		((BoxCollider)go.AddComponent(typeof(BoxCollider))).size = new Vector3(2, 1, 2);
+		var crusher = (OldCrusherController)go.AddComponent(typeof(OldCrusherController));
+		crusher.restPoint = new GameObject("Rest");
+		crusher.restPoint.transform.position = new Vector3(0, 5, 0);
+		crusher.crushPoint = new GameObject("Crush");
+		crusher.impactMessage = "RemoveBody";
+		go.SetActive(true);
+		Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(4, 1, 4));
+		GameObject corpse = Box("Corpse", new Vector3(0, 0.5f, 0), Vector3.one);
+		Rigidbody rb = (Rigidbody)corpse.AddComponent(typeof(Rigidbody));
+		((CorpseController)corpse.AddComponent(typeof(CorpseController))).freezableBodies = new[] { rb };
+		go.SendMessage("InputOn");
+		Host.Frames(70);	// ready for 1 s, then falling
+		Assert.False(corpse);
+	}
 }
