@@ -12,6 +12,7 @@ namespace UnityEngine {
 		public string BaseUrl;
 		public List<string> requests = new List<string>();
 		HttpListener listener;
+		volatile bool stopped;
 		int playthroughs, levelTimers;
 
 		public static StatsServer Start(int port) {
@@ -25,19 +26,19 @@ namespace UnityEngine {
 		}
 
 		public void Stop() {
+			stopped = true;
 			listener.Stop();
 			listener.Close();
 		}
 
 		void Serve() {
-			while (listener.IsListening) {
-				HttpListenerContext context;
+			while (!stopped) {
 				try {
-					context = listener.GetContext();
-				} catch (Exception) {
+					Answer(listener.GetContext());
+				} catch (Exception) when (stopped) {
+					// stopped while waiting for a request or answering one
 					return;
 				}
-				Answer(context);
 			}
 		}
 
