@@ -19,7 +19,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string method;
 		internal object waiting;
 		internal float until;
 		internal int afterFrame;
@@ -61,7 +60,7 @@ namespace UnityEngine
 		public static void LoadScene(int index) { pendingLevel = index; LoadPendingLevel(); }
 
 		public static void Press(KeyCode key) { Input.held.Add(key); Input.down.Add(key); }
-		public static void Release(KeyCode key) { if (Input.held.Remove(key)) Input.up.Add(key); }
+		public static void Release(KeyCode key) { Input.held.Remove(key); }
 		public static void Tap(KeyCode key) { Press(key); Frame(); Release(key); }
 		public static void Click(Vector2 screenPoint) { click = screenPoint; Frame(); click = null; }
 		public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
@@ -75,7 +74,7 @@ namespace UnityEngine
 			scenes.Clear(); prefabs.Clear(); log.Clear();
 			buildingPrefab = deferAwake = 0; pendingLevel = -1; fixedTime = 0; click = null; quitRequested = false;
 			Time.time = Time.realtimeSinceStartup = 0; Time.deltaTime = 0; Time.timeScale = 1; Time.frameCount = 0;
-			Input.held.Clear(); Input.down.Clear(); Input.up.Clear();
+			Input.held.Clear(); Input.down.Clear();
 			Application.loadedLevel = 0; Application.loadedLevelName = "";
 			PlayerPrefs.values.Clear();
 			foreach (Action hook in resetHooks) hook();
@@ -109,7 +108,7 @@ namespace UnityEngine
 				destroyQueue.Remove(d);
 				DestroyNow(d.Value);
 			}
-			Input.down.Clear(); Input.up.Clear();
+			Input.down.Clear();
 			LoadPendingLevel();
 		}
 
@@ -140,7 +139,7 @@ namespace UnityEngine
 			try { scenes[level].Value(); } finally { deferAwake--; }
 			AwakeQueued();
 			foreach (MonoBehaviour b in behaviours.ToList())
-				if (b && b.gameObject.activeInHierarchy) Invoke(b, "OnLevelWasLoaded", level, false);
+				if (b && b.gameObject.activeInHierarchy) Invoke(b, "OnLevelWasLoaded", level);
 		}
 
 		// Component lifecycle ---------------------------------------------------------------
@@ -297,7 +296,7 @@ namespace UnityEngine
 
 		// Calls the named method on a script; returns NoReceiver when it has none.
 		internal static readonly object NoReceiver = new object();
-		internal static object Invoke(Component c, string name, object value, bool returnRoutine)
+		internal static object Invoke(Component c, string name, object value)
 		{
 			MethodInfo[] candidates = Methods(c.GetType(), name);
 			MethodInfo m = candidates.FirstOrDefault(x => x.GetParameters().Length == 1 && value != null && x.GetParameters()[0].ParameterType.IsInstanceOfType(value))
@@ -312,18 +311,18 @@ namespace UnityEngine
 				Debug.LogError(e.InnerException.GetType().Name + " in " + c.GetType().Name + "." + name + ": " + e.InnerException.Message + "\n" + e.InnerException.StackTrace);
 				return null;
 			}
-			if (!returnRoutine && result is IEnumerator routine && c is MonoBehaviour mb) StartCoroutine(mb, routine, name);
+			if (result is IEnumerator routine && c is MonoBehaviour mb) StartCoroutine(mb, routine);
 			return result;
 		}
 
-		internal static void Call(Component c, string name) { Invoke(c, name, null, false); }
+		internal static void Call(Component c, string name) { Invoke(c, name, null); }
 
 		internal static void Send(GameObject[] targets, string name, object value, SendMessageOptions options)
 		{
 			bool received = false;
 			foreach (GameObject go in targets)
 				foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToList())
-					if (b && Invoke(b, name, value, false) != NoReceiver) received = true;
+					if (b && Invoke(b, name, value) != NoReceiver) received = true;
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
@@ -334,9 +333,9 @@ namespace UnityEngine
 		}
 
 		// Coroutines ------------------------------------------------------------------------------
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			var c = new Coroutine { owner = owner, routine = routine, method = method };
+			var c = new Coroutine { owner = owner, routine = routine };
 			coroutines.Add(c);
 			Step(c);
 			return c;
@@ -382,11 +381,6 @@ namespace UnityEngine
 			foreach (Coroutine c in coroutines.Where(c => c.owner == b).ToList()) { c.done = true; coroutines.Remove(c); }
 		}
 
-		internal static IEnumerator Delay(MonoBehaviour b, string method, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Call(b, method);
-		}
 	}
 
 	public static class Time
@@ -401,11 +395,9 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		internal static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		internal static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 		// No joystick is attached to the stand-in.
 		public static float GetAxisRaw(string axis) { return 0f; }
