@@ -6,11 +6,10 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
+	public enum WrapMode { Once = 1, Loop = 2 }
 
 	public class AnimationState
 	{
-		public string name;
 		public float time;
 		public float speed = 1f;
 		public int layer;
@@ -30,7 +29,7 @@ namespace UnityEngine
 		public AnimationState this[string name] {
 			get {
 				AnimationState state;
-				if (!states.TryGetValue(name, out state)) states[name] = state = new AnimationState { name = name };
+				if (!states.TryGetValue(name, out state)) states[name] = state = new AnimationState();
 				return state;
 			}
 		}

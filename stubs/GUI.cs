@@ -5,15 +5,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft }
 
 	public class Font : Object {}
 	public class GUISkin : Object {}
 
 	public class RectOffset
 	{
-		public int left, right, top, bottom;
-		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+		public RectOffset(int left, int right, int top, int bottom) {}
 	}
 
 	public class GUIStyleState
@@ -24,15 +23,14 @@ namespace UnityEngine
 
 	public class GUIStyle
 	{
-		public string name = "";
 		public GUIStyleState normal = new GUIStyleState();
 		public Font font;
 		public TextAnchor alignment;
 		public RectOffset padding = new RectOffset(0, 0, 0, 0);
 		public bool wordWrap;
 
-		// A style named by a string is the skin's style of that name.
-		public static implicit operator GUIStyle(string name) { return new GUIStyle { name = name }; }
+		// A style named by a string (the skin's style of that name); nothing is drawn, so a plain one does.
+		public static implicit operator GUIStyle(string name) { return new GUIStyle(); }
 	}
 
 	public static class GUI
@@ -45,10 +43,9 @@ namespace UnityEngine
 		struct Area { public Vector2 origin; public Rect clip; }
 		static Stack<Area> areas = new Stack<Area>();
 		static int areasFrame = -1;
-		static string focused = "";
 
 		static GUI() {
-			Host.resetHooks.Add(() => { skin = null; color = Color.white; depth = 0; areas.Clear(); areasFrame = -1; focused = ""; shown.Clear(); });
+			Host.resetHooks.Add(() => { skin = null; color = Color.white; depth = 0; areas.Clear(); areasFrame = -1; shown.Clear(); });
 		}
 
 		// Not engine API: the boxes, labels (their text) and textures ("") drawn this frame, placed on
@@ -119,9 +116,8 @@ namespace UnityEngine
 		// No typing reaches the stand-in's fields: the text stays as it was.
 		public static string TextField(Rect position, string text, int maxLength) { return text; }
 
-		// Names matter only for keyboard focus, which is kept by name alone.
+		// Names matter only for keyboard focus, which nothing reads back here.
 		public static void SetNextControlName(string name) {}
-		public static void FocusControl(string name) { focused = name ?? ""; }
-		public static string GetNameOfFocusedControl() { return focused; }
+		public static void FocusControl(string name) {}
 	}
 }

@@ -8,11 +8,7 @@ namespace UnityEngine
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
 	[System.Flags]
-	public enum RigidbodyConstraints {
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
-	}
+	public enum RigidbodyConstraints { FreezeRotation = 112 }
 
 	public class PhysicMaterial : Object {}
 
@@ -202,17 +198,11 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3 point, normal;
+		public Vector3 normal;
 		public float distance;
 		public Collider collider;
 
 		public Rigidbody rigidbody { get { return collider ? collider.attachedRigidbody : null; } }
-		public Transform transform {
-			get {
-				Rigidbody rb = rigidbody;
-				return rb ? rb.transform : collider ? collider.transform : null;
-			}
-		}
 	}
 
 	public struct ContactPoint
@@ -528,7 +518,7 @@ namespace UnityEngine
 		}
 
 		// Sweeps the sphere's centre against each box grown by the radius; distance is how far the
-		// sphere travelled, point the nearest point of the box to it there.
+		// sphere travelled.
 		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			return Cast(origin, radius, direction, out hitInfo, distance, layerMask);
@@ -554,8 +544,7 @@ namespace UnityEngine
 				float t;
 				int axis;
 				if (!Slab(grown, origin, dir, out t, out axis) || t > distance || (found && t >= hit.distance)) continue;
-				Vector3 at = origin + dir * t;
-				hit = new RaycastHit { point = radius > 0 ? Closest(b, at) : at, normal = Unit(axis, Ax(dir, axis) > 0 ? -1 : 1), distance = t, collider = c };
+				hit = new RaycastHit { normal = Unit(axis, Ax(dir, axis) > 0 ? -1 : 1), distance = t, collider = c };
 				found = true;
 			}
 			return found;

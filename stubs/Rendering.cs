@@ -108,7 +108,6 @@ namespace UnityEngine
 		// Coordinates wrap around (repeat mode), so (1, 1) on a 1x1 texture is its only pixel.
 		int Index(int x, int y) { return ((y % height + height) % height) * width + (x % width + width) % width; }
 		public void SetPixel(int x, int y, Color color) { pixels[Index(x, y)] = color; }
-		public Color GetPixel(int x, int y) { return pixels[Index(x, y)]; }
 		// There is no graphics card to upload to: the pixels set are already the texture's.
 		public void Apply() {}
 	}

@@ -279,6 +279,6 @@ public class EffectTests : GameTest
 		Host.RunFor(1);
 		Host.Tap(KeyCode.Space);
 		Host.RunFor(2);
-		Near(knight.position.x, cam.position.x);
+		Near(GameObject.Find("Spawn Point").transform.position.x, cam.position.x);
 	}
 }
