@@ -6,7 +6,6 @@ public class EffectTests : GameTest
 {
 	class Got : MonoBehaviour { public int on; void InputOn() { on++; } }
 
-	static T Add<T>(GameObject go) where T : Component { return (T)go.AddComponent(typeof(T)); }
 	static GameObject Shown(string name) { var go = new GameObject(name); Add<MeshRenderer>(go).sharedMaterial = new Material(name); return go; }
 	static Material Mat(Component c) { return c.renderer.material; }
 	static Transform[] Named(string name) { return Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Where(t => t.name == name).ToArray(); }
@@ -249,11 +248,7 @@ public class EffectTests : GameTest
 	[Fact]
 	public void CameraFollowsKnightShakesHoldsWhilePausedAndRecentresOnRespawn()
 	{
-		Scenes.Register();
-		Host.LoadScene(1);
-		var main = Add<MainController>(new GameObject("Main Controller"));
-		main.enabled = false;
-		main.SetDefaultButtons();
+		MainController main = Level(1);
 		Host.Frames(40);
 		Transform knight = GameObject.FindWithTag("Player").transform, cam = Camera.main.transform;
 		Host.Press(KeyCode.RightArrow);

@@ -8,7 +8,6 @@ public class KnightTests : GameTest
 	class Mover : MonoBehaviour { public Vector3 v; void FixedUpdate() { rigidbody.MovePosition(rigidbody.position + v * Time.deltaTime); } }
 	class Got : MonoBehaviour { public int on; void InputOn() { on++; } }
 
-	static T Add<T>(GameObject go) where T : Component { return (T)go.AddComponent(typeof(T)); }
 	static T Get<T>(Component c) where T : Component { return (T)c.GetComponent(typeof(T)); }
 	static Vector3 V(float x, float y) { return new Vector3(x, y, 0); }
 	static int Count(string name)
@@ -22,12 +21,8 @@ public class KnightTests : GameTest
 	// the camera's opening spawns the knight at `spawn`.
 	static KnightController Level(Vector3 spawn, Action build = null)
 	{
-		Scenes.Register();
-		Host.LoadScene(1);
+		Level(1);
 		GameObject.Find("Spawn Point").transform.position = spawn;
-		var main = Add<MainController>(new GameObject("Main Controller"));
-		main.enabled = false;
-		main.SetDefaultButtons();
 		if (build != null) build();
 		Host.Frames(40);
 		return Get<KnightController>(GameObject.FindWithTag("Player").transform);

@@ -7,13 +7,9 @@ using Xunit;
 public class TrapTests : GameTest
 {
 	// A level with its knight, the keys set as the title's main controller would have set them.
-	static KnightDeaths Level(int n)
+	static KnightDeaths Knight(int n)
 	{
-		Scenes.Register();
-		Host.LoadScene(n);
-		var main = (MainController)new GameObject("Main Controller").AddComponent(typeof(MainController));
-		main.enabled = false;
-		main.SetDefaultButtons();
+		Level(n);
 		Host.Frames(30);
 		return (KnightDeaths)GameObject.FindWithTag("Player").GetComponent(typeof(KnightDeaths));
 	}
@@ -54,7 +50,7 @@ public class TrapTests : GameTest
 	[Fact]
 	public void CorpseOnExtendedSpikeIsImpaledAndFreedWhenItRetracts()
 	{
-		KnightDeaths knight = Level(1);
+		KnightDeaths knight = Knight(1);
 		Transform corpse = Corpse(knight, 8, 2);	// above the spike at (8, 0)
 		Host.Frames(60);
 		Assert.Equal(2, corpse.GetComponents(typeof(HingeJoint)).Length);
@@ -70,7 +66,7 @@ public class TrapTests : GameTest
 	{
 		foreach (float x in new[] { -14f, -25f }) {
 			Host.Reset();
-			KnightDeaths knight = Level(2);
+			KnightDeaths knight = Knight(2);
 			knight.transform.position = new Vector3(x, 2, 0);
 			Host.Frames(100);
 			Assert.True(knight.IsDying());
@@ -81,7 +77,7 @@ public class TrapTests : GameTest
 	[Fact]
 	public void StakesImpaleTheKnightAndDestroyBodySparesOnlyTheLiving()
 	{
-		KnightDeaths knight = Level(1);
+		KnightDeaths knight = Knight(1);
 		GameObject stakes = Trigger("Stakes", 4, 0.5f, typeof(Rigidbody), typeof(AudioSource), typeof(DeathLeaveBodyTrigger));
 		stakes.rigidbody.isKinematic = true;
 		((DeathLeaveBodyTrigger)stakes.GetComponent(typeof(DeathLeaveBodyTrigger))).freezeBody = true;
@@ -97,7 +93,7 @@ public class TrapTests : GameTest
 	[Fact]
 	public void KnightSqueezedUnderTheCrusherDiesIntoItsEffect()
 	{
-		KnightDeaths knight = Level(2);
+		KnightDeaths knight = Knight(2);
 		knight.transform.position = new Vector3(-8, 0, 0);
 		Host.Frames(60);
 		Assert.True(knight.IsDying());
@@ -107,7 +103,7 @@ public class TrapTests : GameTest
 	[Fact]
 	public void KnightSqueezedUnderAMovingPlatformLeavesAPlainBody()
 	{
-		KnightDeaths knight = Level(1);
+		KnightDeaths knight = Knight(1);
 		GameObject lift = Box("Lift", new Vector3(0, 2.6f, 0), new Vector3(2, 1, 2));
 		lift.tag = "MovingPlatform";
 		lift.AddComponent(typeof(Rigidbody));
@@ -156,7 +152,7 @@ public class TrapTests : GameTest
 	[Fact]
 	public void KnightTouchingTheCurrentBecomesAConductingCorpse()
 	{
-		KnightDeaths knight = Level(1);
+		KnightDeaths knight = Knight(1);
 		ConductingCorpse(knight);
 		GameObject source = Trigger("Source", 3, 1, typeof(LineRenderer), typeof(ElectricConductor), typeof(ElectricalController));
 		knight.transform.position = new Vector3(2.5f, 0, 0);
@@ -208,7 +204,7 @@ public class TrapTests : GameTest
 	[Fact]
 	public void FlamethrowerFiresGrowingFlamesAtItsDelayThatKillTheKnight()
 	{
-		KnightDeaths knight = Level(1);
+		KnightDeaths knight = Knight(1);
 		Thrower(4, false);
 		Host.Frame();
 		Component flame = Flames().Single();
@@ -242,7 +238,7 @@ public class TrapTests : GameTest
 	[Fact]
 	public void FurnacePowersItsObjectsForItsTimerAfterEachVictim()
 	{
-		KnightDeaths knight = Level(1);
+		KnightDeaths knight = Knight(1);
 		GameObject source = Trigger("Source", -5, 5, typeof(LineRenderer), typeof(ElectricConductor), typeof(ElectricalController));
 		var furnace = (FurnaceController)Trigger("Furnace", 3, 1, typeof(FurnaceController)).GetComponent(typeof(FurnaceController));
 		furnace.deathEffect = Prefab("Burn", typeof(DeathEffect));
@@ -264,7 +260,7 @@ public class TrapTests : GameTest
 	[Fact]
 	public void LinearCrusherCyclesItsStatesAndSquashesCorpses()
 	{
-		KnightDeaths knight = Level(2);
+		KnightDeaths knight = Knight(2);
 		var crusher = (LinearCrusherController)Object.FindObjectOfType(typeof(LinearCrusherController));
 		crusher.impactEffect = Prefab("Impact").transform;
 		Transform corpse = Corpse(knight, -8, 0);
@@ -284,7 +280,7 @@ public class TrapTests : GameTest
 	[Fact]
 	public void OncePerInputLinearCrusherRunsOneCycle()
 	{
-		KnightDeaths knight = Level(2);
+		KnightDeaths knight = Knight(2);
 		var crusher = (LinearCrusherController)Object.FindObjectOfType(typeof(LinearCrusherController));
 		crusher.style = CrusherStyle.OncePerInput;
 		crusher.SendMessage("InputOff");
@@ -302,7 +298,7 @@ public class TrapTests : GameTest
 	[Fact]
 	public void OldCrusherFallsAfterItsReadyTimeCrushingWhatItMeetsOncePerInput()
 	{
-		KnightDeaths knight = Level(1);
+		KnightDeaths knight = Knight(1);
 		knight.transform.position = new Vector3(3, 0, 0);
 		GameObject go = new GameObject("Old Crusher");
 		go.SetActive(false);

@@ -7,7 +7,6 @@ public class TrapTests2 : GameTest
 {
 	// Built as a prefab and copied, so the fields are set before Awake runs, as a scene file holds them.
 	static GameObject Make(Func<GameObject> build) { return (GameObject)UnityEngine.Object.Instantiate(Host.MakePrefab(build)); }
-	static T Add<T>(GameObject go) where T : Component { return (T)go.AddComponent(typeof(T)); }
 
 	static GameObject Corpse(Vector3 pos) {
 		GameObject go = Box("Corpse", pos, new Vector3(1.6f, 1, 1));
