@@ -77,6 +77,8 @@ namespace UnityEngine
 			Input.held.Clear(); Input.down.Clear();
 			Application.loadedLevel = 0; Application.loadedLevelName = "";
 			PlayerPrefs.values.Clear();
+			// Each run after a reset draws the same random numbers, so a run can be repeated.
+			Random.rng = new System.Random(0);
 			foreach (Action hook in resetHooks) hook();
 		}
 

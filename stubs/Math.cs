@@ -345,7 +345,7 @@ namespace UnityEngine {
 	}
 
 	public static class Random {
-		static System.Random rng = new System.Random();
+		internal static System.Random rng = new System.Random();
 
 		// 0..1, both ends included.
 		public static float value { get { return (float)(rng.Next(0, 16777217) / 16777216.0); } }
