@@ -20,6 +20,21 @@ public class TrapTests : GameTest
 	static int Count(string name) { return Object.FindObjectsOfType(typeof(GameObject)).Count(g => g.name.StartsWith(name)); }
 	static string Parent(Component c) { return c.transform.parent ? c.transform.parent.name : ""; }
 
+	// An old crusher resting at `rest` that falls to `crush`, built inactive so its fields are set
+	// before it wakes, as a scene file holds them.
+	static OldCrusherController OldCrusher(Vector3 rest, Vector3 crush)
+	{
+		GameObject go = new GameObject("Old Crusher");
+		go.SetActive(false);
+		((BoxCollider)go.AddComponent(typeof(BoxCollider))).size = new Vector3(2, 1, 2);
+		var crusher = (OldCrusherController)go.AddComponent(typeof(OldCrusherController));
+		crusher.restPoint = new GameObject("Rest");
+		crusher.restPoint.transform.position = rest;
+		crusher.crushPoint = new GameObject("Crush");
+		crusher.crushPoint.transform.position = crush;
+		return crusher;
+	}
+
 	static GameObject Trigger(string name, float x, float y, params System.Type[] types)
 	{
 		GameObject go = Box(name, new Vector3(x, y, 0), Vector3.one, true);
@@ -300,14 +315,8 @@ public class TrapTests : GameTest
 	{
 		KnightDeaths knight = Knight(1);
 		knight.transform.position = new Vector3(3, 0, 0);
-		GameObject go = new GameObject("Old Crusher");
-		go.SetActive(false);
-		((BoxCollider)go.AddComponent(typeof(BoxCollider))).size = new Vector3(2, 1, 2);
-		var crusher = (OldCrusherController)go.AddComponent(typeof(OldCrusherController));
-		crusher.restPoint = new GameObject("Rest");
-		crusher.restPoint.transform.position = new Vector3(3, 5, 0);
-		crusher.crushPoint = new GameObject("Crush");
-		crusher.crushPoint.transform.position = new Vector3(3, 0.5f, 0);
+		OldCrusherController crusher = OldCrusher(new Vector3(3, 5, 0), new Vector3(3, 0.5f, 0));
+		GameObject go = crusher.gameObject;
 		crusher.impactEffect = Prefab("Impact").transform;
 		crusher.crusherStyle = OldCrusherController.CrusherStyle.OncePerInput;
 		go.SetActive(true);
@@ -350,13 +359,8 @@ public class TrapTests : GameTest
 	[Fact]
 	public void OldCrusherSendingRemoveBodyRemovesTheCorpseItFallsOn()
 	{
-		GameObject go = new GameObject("Old Crusher");
-		go.SetActive(false);
-		((BoxCollider)go.AddComponent(typeof(BoxCollider))).size = new Vector3(2, 1, 2);
-		var crusher = (OldCrusherController)go.AddComponent(typeof(OldCrusherController));
-		crusher.restPoint = new GameObject("Rest");
-		crusher.restPoint.transform.position = new Vector3(0, 5, 0);
-		crusher.crushPoint = new GameObject("Crush");
+		OldCrusherController crusher = OldCrusher(new Vector3(0, 5, 0), Vector3.zero);
+		GameObject go = crusher.gameObject;
 		crusher.impactMessage = "RemoveBody";
 		go.SetActive(true);
 		Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(4, 1, 4));
