@@ -135,15 +135,6 @@ public static class Scenes {
 	// Title ---------------------------------------------------------------------------------------
 	static void Title() {
 		Camera(new Vector3(0, 3, -15));
-		// A Main Controller kept from the game before stands for the scene's own.
-		if (!UnityEngine.Object.FindObjectOfType(typeof(MainController))) {
-			GameObject main = Obj("Main Controller", Vector3.zero);
-			Add<MainController>(main);
-			AudioSource music = Add<AudioSource>(main);
-			music.clip = SoundUtilities.GetMusic("LGOTrackTrailer");
-			music.loop = true;
-			music.Play();
-		}
 		Gui();
 		Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(30, 1, 4));
 

@@ -102,7 +102,7 @@ public class FlowTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void AnyKeyShowsTheStartMenuAtOnceAndPauseIsOffInTheTitle()
+	public void AnyKeyShowsTheStartMenuAtOnceWithTheTrailerPlayingAndPauseIsOffInTheTitle()
 	{
 		Host.LoadScene(0);
 		Host.Tap(KeyCode.Return);
@@ -116,6 +116,14 @@ public class FlowTests : GameTest, IDisposable
 		Assert.Null(Find("Pause Menu"));
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Null(Find("Knight Corpse(Clone)"));
+		Assert.True(Music().isPlaying && Music().clip.name == "LGOTrackTrailer");
+		Click("Play");
+		Host.RunFor(0.6f);
+		Assert.InRange(MainController.timeSpentInLevel, 0.5f, 0.7f);
+		Host.Tap(KeyCode.P);
+		Host.Frame();
+		Assert.NotNull(Find("Pause Menu"));
+		Assert.DoesNotContain(Host.log, l => l.StartsWith("Error"));
 	}
 
 	[Fact]

@@ -32,7 +32,9 @@ public class IntroEventScript : MonoBehaviour {
 		if (!FindObjectOfType(typeof(MainController))) {
 			var main = new GameObject();
 			main.name = "Main Controller";
+			main.AddComponent(typeof(AudioSource));
 			main.AddComponent(typeof(MainController));
+			MainController.PlayIntroMusic();
 		}
 		licenseStyle = new GUIStyle();
 		licenseStyle.wordWrap = true;
