@@ -6,10 +6,12 @@ using System.Collections;
 using UnityEngine;
 
 public static class Scenes {
-	const int KnightLayer = 8, IgnoreRaycast = 2;
+	const int KnightLayer = 8, IgnoreRaycast = 2, FlameLayer = 9;
 	static GameObject corpse, puff, squash, numberPrefab, inputSet, projectile;
 
 	public static void Register() {
+		// The project's physics settings: flames pass through each other.
+		Physics.IgnoreLayerCollision(FlameLayer, FlameLayer);
 		Host.RegisterPrefab("KnightSkins/KnightBase", () => Parts(new GameObject("KnightBase")));
 		Host.RegisterPrefab("Weapons/Weapon_SwordBase", () => Weapon("Weapon_SwordBase"));
 		puff = Host.MakePrefab(() => Effect("Dust Puff"));
@@ -22,7 +24,7 @@ public static class Scenes {
 		Host.RegisterScene(1, "Level1", () => {
 			Level(20);
 			Spike(new Vector3(8, 0, 0));
-			Trigger("Pit", new Vector3(10, -8, 0), new Vector3(60, 2, 4), typeof(DeathNoBodyTrigger));
+			Trigger("Pit", new Vector3(-30, -8, 0), new Vector3(40, 2, 4), typeof(DeathNoBodyTrigger));
 		});
 		Host.RegisterScene(2, "Level2", () => {
 			Level(14);
@@ -114,6 +116,8 @@ public static class Scenes {
 		cc.freezableBodies = new[] { rb };
 		Parts(Obj("KnightBiped", Vector3.zero, go.transform));
 		Obj("ClingPoint", new Vector3(0, 1, 0), go.transform);
+		// The part that joins an electric network once the body is electrocuted.
+		Add<ElectricConductor>(Obj("Platform", new Vector3(0, 0.5f, 0), go.transform)).enabled = false;
 		return go;
 	}
 
@@ -126,6 +130,7 @@ public static class Scenes {
 
 	static GameObject Projectile() {
 		GameObject go = new GameObject("Flame");
+		go.layer = FlameLayer;
 		FlamethrowerProjectileController p = Add<FlamethrowerProjectileController>(go);
 		go.rigidbody.useGravity = false;
 		p.deathEffect = puff;
@@ -281,7 +286,11 @@ public static class Scenes {
 		KnightDeaths deaths = (KnightDeaths)k.GetComponent(typeof(KnightDeaths));
 		deaths.body = corpse.transform;
 		deaths.activeColliders = new Collider[] { capsule };
-		Add<KillKnightOnCrush>(k).squashDeath = squash;
+		// A bump into a block's side stays under these; a squeeze by a crusher or a moving platform does not.
+		KillKnightOnCrush crush = Add<KillKnightOnCrush>(k);
+		crush.squashDeath = squash;
+		crush.forceThreshold = 290;
+		crush.instaKillThreshold = 600;
 		Add<SetCharacterSkin>(k);
 		return k;
 	}
@@ -317,6 +326,8 @@ public static class Scenes {
 		crusher.crusherObject.mass = 10;
 		crusher.crushDist = pos.y - 1;
 		crusher.maxAccel = 10;
+		crusher.crushCurve = AnimationCurve.Linear(0, 0, 1, 1);
+		crusher.rechamberCurve = AnimationCurve.Linear(0, 1, 1, 0);
 		crusher.style = CrusherStyle.ContinuousInverted;
 		crusher.impactEffect = puff.transform;
 		GameObject edge = Obj("Crusher Edge", Vector3.down * 0.6f, block.transform);
@@ -337,14 +348,21 @@ public static class Scenes {
 		script.digitObjects = new DeathCounterWheelScript[3];
 		for (int i = 0; i < 3; i++)
 			script.digitObjects[i] = Add<DeathCounterWheelScript>(Obj("Wheel " + i, new Vector3(1 - i, 0, 0), counter.transform));
-		GameObject par = Obj("Par Banner", pos + new Vector3(0, 2, 0));
-		Add<InterpolateScale>(par).interpolationCurve = AnimationCurve.Linear(0, 0, 1, 1);
-		par.GetComponent<InterpolateScale>().startImmediately = false;
-		par.GetComponent<InterpolateScale>().scaleMagnitude = 1;
-		script.finishedObjects = new GameObject[0];
-		script.parObjects = new[] { par };
-		script.overrunObjects = new GameObject[0];
+		script.finishedObjects = new[] { Banner("Finished Banner", pos + new Vector3(0, -2, 0)) };
+		script.parObjects = new[] { Banner("Par Banner", pos + new Vector3(0, 2, 0)) };
+		script.overrunObjects = new[] { Banner("Overrun Banner", pos + new Vector3(0, 4, 0)) };
 		return counter;
+	}
+
+	// A banner that grows on InputOn.
+	static GameObject Banner(string name, Vector3 pos) {
+		GameObject banner = Obj(name, pos);
+		Visible<MeshRenderer>(banner);
+		InterpolateScale grow = Add<InterpolateScale>(banner);
+		grow.interpolationCurve = AnimationCurve.Linear(0, 0, 1, 1);
+		grow.startImmediately = false;
+		grow.scaleMagnitude = 1;
+		return banner;
 	}
 }
 

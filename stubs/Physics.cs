@@ -312,6 +312,8 @@ namespace UnityEngine
 		static Dictionary<(int, int, bool), (Collider, Collider)> touching = new Dictionary<(int, int, bool), (Collider, Collider)>();
 		const float skin = 0.01f;	// touching within this counts as overlapping
 		const float friction = 0.6f;	// the engine's default material
+		// Layer pairs the project's settings keep from colliding: they neither push apart nor touch.
+		static HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
 
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
@@ -319,7 +321,7 @@ namespace UnityEngine
 
 		static void Reset()
 		{
-			colliders.Clear(); bodies.Clear(); joints.Clear(); touching.Clear();
+			colliders.Clear(); bodies.Clear(); joints.Clear(); touching.Clear(); ignoredLayers.Clear();
 			gravity = new Vector3(0, -9.81f, 0);
 		}
 
@@ -328,6 +330,8 @@ namespace UnityEngine
 		static float Ax(Vector3 v, int i) { return i == 0 ? v.x : i == 1 ? v.y : v.z; }
 		static Vector3 Unit(int i, float s) { return new Vector3(i == 0 ? s : 0, i == 1 ? s : 0, i == 2 ? s : 0); }
 		static bool InLayers(Collider c, int mask) { return (mask & (1 << c.gameObject.layer)) != 0; }
+		public static void IgnoreLayerCollision(int layer1, int layer2) { ignoredLayers.Add((System.Math.Min(layer1, layer2), System.Math.Max(layer1, layer2))); }
+		static bool Ignored(Collider a, Collider b) { int la = a.gameObject.layer, lb = b.gameObject.layer; return ignoredLayers.Contains((System.Math.Min(la, lb), System.Math.Max(la, lb))); }
 		static Vector3 Closest(Bounds b, Vector3 p) { return Vector3.Max(b.min, Vector3.Min(b.max, p)); }
 
 		static bool Under(Transform t, Transform root)
@@ -375,7 +379,7 @@ namespace UnityEngine
 			foreach (var (ca, ra) in solid) {
 				if (ra != a) continue;
 				foreach (var (cb, rb) in solid) {
-					if (rb == a || Nested(a, rb)) continue;
+					if (rb == a || Nested(a, rb) || Ignored(ca, cb)) continue;
 					Vector3 n;
 					float depth;
 					if (!Push(ca, cb, out n, out depth)) continue;
@@ -390,6 +394,9 @@ namespace UnityEngine
 					Vector3 change = -n * closing - (slideSpeed > 0 ? slide / slideSpeed * Mathf.Min(slideSpeed, -closing * friction) : Vector3.zero);
 					a.Nudge(n * depth * share, change * share);
 					if (ib > 0) rb.Nudge(-n * depth * (1 - share), -change * (1 - share));
+					// A braced body squeezed by the other passes its push on: its contacts feel it.
+					if (ib > 0 && share == 0) a.hitVel -= n * closing;
+					else if (ib > 0 && share == 1) rb.hitVel += n * closing;
 				}
 			}
 		}
@@ -451,8 +458,8 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++) {
 				for (int j = i + 1; j < count; j++) {
 					Rigidbody ra = body[i], rb = body[j];
-					if ((!ra && !rb) || (ra && ra == rb) || Nested(ra, rb)) continue;
 					Collider a = live[i], b = live[j];
+					if ((!ra && !rb) || (ra && ra == rb) || Nested(ra, rb) || Ignored(a, b)) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && !(ra && !ra.isKinematic) && !(rb && !rb.isKinematic)) continue;
 					int axis;
@@ -559,7 +566,8 @@ namespace UnityEngine
 			for (int i = 0; i < 3; i++) {
 				float oi = Ax(o, i), di = Ax(d, i), lo = Ax(b.min, i), hi = Ax(b.max, i);
 				if (Mathf.Abs(di) < 1e-8f) {
-					if (oi < lo || oi > hi) return false;
+					// A ray along a face only grazes it.
+					if (oi <= lo || oi >= hi) return false;
 					continue;
 				}
 				float t1 = (lo - oi) / di, t2 = (hi - oi) / di;

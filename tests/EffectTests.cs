@@ -14,55 +14,41 @@ public class EffectTests : GameTest
 	static AnimationCurve Line() { return AnimationCurve.Linear(0, 0, 1, 1); }
 	static Vector2 Digit(DeathCounterScript c, int wheel) { return Mat(c.digitObjects[wheel].transform.GetChild(0)).mainTextureOffset; }
 
-	// The exit's death counter: three wheels started by any key, and a par banner that grows on InputOn.
-	static DeathCounterScript Exit(int deaths, int par, out Got finished, out Got overrun, out Transform banner)
+	// Level 1's exit counter (par 5), started as the exit starts it, run to its end.
+	static DeathCounterScript Exit(int deaths)
 	{
+		Level(1);
 		MainController.deathsInLevel = deaths;
-		Add<LevelAttributes>(new GameObject("Level Attributes"));
-		LevelAttributes.GetInstance().parDeaths = par;
-		var counter = Add<DeathCounterScript>(new GameObject("Death Counter"));
-		Add<InputOnAnyKey>(counter.gameObject);
-		counter.numberObject = Host.MakePrefab(() => Add<CounterNumber>(Shown("Number")).gameObject);
-		counter.digitObjects = new DeathCounterWheelScript[3];
-		for (int i = 0; i < 3; i++)
-			counter.digitObjects[i] = Add<DeathCounterWheelScript>(new GameObject("Wheel"));
-		var scale = Add<InterpolateScale>(new GameObject("Par Banner"));
-		scale.interpolationCurve = Line();
-		scale.scaleMagnitude = 1;
-		scale.startImmediately = false;
-		banner = scale.transform;
-		finished = Add<Got>(new GameObject("Finished"));
-		overrun = Add<Got>(new GameObject("Overrun"));
-		counter.finishedObjects = new[] { finished.gameObject };
-		counter.overrunObjects = new[] { overrun.gameObject };
-		counter.parObjects = new[] { banner.gameObject };
+		GameObject counter = GameObject.Find("Death Counter");
 		Host.Frames(5);
-		Host.Tap(KeyCode.Space);
+		counter.SendMessage("InputOn");
 		Host.RunFor(1 + 0.2f * deaths + 1);
-		return counter;
+		return (DeathCounterScript)counter.GetComponent(typeof(DeathCounterScript));
 	}
+
+	static float Grown(string banner) { return GameObject.Find(banner).transform.localScale.x; }
 
 	[Fact]
 	public void ExitCounterCountsTheLevelsDeathsThenShowsFinishedAndPar()
 	{
-		var counter = Exit(12, 12, out Got finished, out Got overrun, out Transform banner);
-		Assert.Equal(new Vector2(0.25f, 0.75f), Digit(counter, 0));
-		Assert.Equal(new Vector2(0, 0.75f), Digit(counter, 1));
-		Assert.Equal(new Vector2(0.25f, 0.25f), Digit(counter, 2));
+		var counter = Exit(5);
+		Assert.Equal(new Vector2(0, 0.5f), Digit(counter, 0));
+		Assert.Equal(new Vector2(0.25f, 0.25f), Digit(counter, 1));
 		Assert.Equal(1, counter.digitObjects[0].transform.childCount);
-		Assert.Equal(1, finished.on);
-		Assert.Equal(0, overrun.on);
-		Assert.Equal(2f, banner.localScale.x, 3);
+		Assert.Equal(2f, Grown("Finished Banner"), 3);
+		Assert.Equal(2f, Grown("Par Banner"), 3);
+		Assert.Equal(1f, Grown("Overrun Banner"), 3);
 	}
 
 	[Fact]
 	public void ExitCounterOverParHidesBannerAndAt100ShowsOverrun()
 	{
-		var counter = Exit(100, 5, out Got finished, out Got overrun, out Transform banner);
-		Assert.Equal(1, overrun.on);
-		Assert.Equal(1, finished.on);
-		Assert.Equal(1f, banner.localScale.x, 3);
+		var counter = Exit(100);
+		Assert.Equal(2f, Grown("Overrun Banner"), 3);
+		Assert.Equal(2f, Grown("Finished Banner"), 3);
+		Assert.Equal(1f, Grown("Par Banner"), 3);
 		Assert.Equal(new Vector2(0, 1.0f / 4), Digit(counter, 0));
+		Assert.Equal(new Vector2(0, 1.0f / 4), Digit(counter, 1));
 	}
 
 	[Fact]

@@ -78,6 +78,23 @@ public class KnightTests : GameTest
 	}
 
 	[Fact]
+	public void AgainstTheLevelsWallInMidAirTheKnightIsNotGroundedAndCannotJumpAgain()
+	{
+		var k = Level(V(20, 0));
+		Host.Press(KeyCode.RightArrow);
+		// Held flush with the wall by the exit, feet 0.7 below its top, past the jump's grace period.
+		for (int i = 0; i < 15; i++) {
+			k.transform.position = V(22, 5.3f);
+			k.rigidbody.velocity = Vector3.zero;
+			Host.Frame();
+		}
+		Assert.False(k.IsGrounded());
+		Host.Tap(KeyCode.Space);
+		Host.Frames(5);
+		Assert.True(k.transform.position.y < 5.3f);	// falling, not jumping
+	}
+
+	[Fact]
 	public void KnightOnAMovingKinematicPlatformIsCarried()
 	{
 		Rigidbody platform = null;

@@ -42,18 +42,6 @@ public class TrapTests : GameTest
 		return go;
 	}
 
-	// The corpse's platform carries the conductor that joins an electric network.
-	static void ConductingCorpse(KnightDeaths k)
-	{
-		Host.MakePrefab(() => {
-			GameObject p = new GameObject("Platform", typeof(BoxCollider), typeof(ElectricConductor));
-			p.transform.parent = k.body;
-			p.transform.localPosition = new Vector3(0, 0.5f, 0);
-			((ElectricConductor)p.GetComponent(typeof(ElectricConductor))).enabled = false;
-			return p;
-		});
-	}
-
 	static GameObject Wire(float x, float y)
 	{
 		GameObject w = Box("Wire", new Vector3(x, y, 0), Vector3.one);
@@ -87,6 +75,12 @@ public class TrapTests : GameTest
 			Assert.True(knight.IsDying());
 			Assert.Equal(x == -14 ? 1 : 0, Corpses().Length);
 		}
+		Host.Reset();
+		KnightDeaths runner = Knight(1);
+		Host.Press(KeyCode.LeftArrow);
+		Host.Frames(300);
+		Assert.True(runner.IsDying());
+		Assert.Empty(Corpses());
 	}
 
 	[Fact]
@@ -106,11 +100,19 @@ public class TrapTests : GameTest
 	}
 
 	[Fact]
-	public void KnightSqueezedUnderTheCrusherDiesIntoItsEffect()
+	public void KnightRunningIntoTheCrushersSideLivesAndSqueezedUnderItDiesIntoItsEffect()
 	{
 		KnightDeaths knight = Knight(2);
+		var crusher = (LinearCrusherController)Object.FindObjectOfType(typeof(LinearCrusherController));
+		while (crusher.GetState() != CrusherState.Pressing) Host.Frame();
+		knight.transform.position = new Vector3(-5.5f, 0, 0);
+		Host.Press(KeyCode.LeftArrow);
+		Host.Frames(30);
+		Host.Release(KeyCode.LeftArrow);
+		Assert.InRange(knight.transform.position.x, -6.6f, -6.4f);	// against the block's side
+		Assert.False(knight.IsDying());
 		knight.transform.position = new Vector3(-8, 0, 0);
-		Host.Frames(60);
+		Host.Frames(100);
 		Assert.True(knight.IsDying());
 		Assert.Equal("Squash Death(Clone)", Parent(Corpses().Single()));
 	}
@@ -168,7 +170,6 @@ public class TrapTests : GameTest
 	public void KnightTouchingTheCurrentBecomesAConductingCorpse()
 	{
 		KnightDeaths knight = Knight(1);
-		ConductingCorpse(knight);
 		GameObject source = Trigger("Source", 3, 1, typeof(LineRenderer), typeof(ElectricConductor), typeof(ElectricalController));
 		knight.transform.position = new Vector3(2.5f, 0, 0);
 		GameObject wire = Wire(1.2f, 0.5f);	// where the body will lie against it
@@ -184,6 +185,7 @@ public class TrapTests : GameTest
 		// The wire the body touches joins through it.
 		Assert.Equal(new object[] { source, wire }, conductor.connectedConductors.ToArray());
 		Assert.Contains("Adding new conductor, power = True and number of links is 2", Host.log);
+		Assert.DoesNotContain(Host.log, l => l.StartsWith("Error"));
 	}
 
 	[Fact]
@@ -237,16 +239,24 @@ public class TrapTests : GameTest
 	}
 
 	[Fact]
-	public void StoppedFlamethrowerFiresOnlyWhileItsInputIsOn()
+	public void TheTitlesStoppedFlamethrowerFiresWhileItsInputIsOnAndItsFlamesReachTheirRange()
 	{
-		FlamethrowerController thrower = Thrower(0, true);
+		Scenes.Register();
+		Host.LoadScene(0);
+		GameObject thrower = GameObject.Find("Flamethrower");
 		Host.Frames(30);
 		Assert.Empty(Flames());
 		thrower.SendMessage("InputOn");
 		Host.Frames(2);
 		Assert.Single(Flames());
+		float reach = -8;
+		for (int i = 0; i < 130; i++) {
+			Host.Frame();
+			foreach (Component f in Flames()) reach = Mathf.Max(reach, f.transform.position.x);
+		}
+		Assert.InRange(reach, -3.1f, -2.9f);	// its default range of 5 from x -8
 		thrower.SendMessage("InputOff");
-		Host.Frames(70);
+		Host.Frames(130);
 		Assert.Empty(Flames());
 	}
 
@@ -285,9 +295,10 @@ public class TrapTests : GameTest
 			Host.Frame();
 			if (crusher.GetState() == states.Last()) continue;
 			states.Add(crusher.GetState());
-			if (states.Last() == CrusherState.Pressing) effects.Add(Count("Impact") + " " + Count("One shot audio"));
+			if (states.Last() == CrusherState.Pressing) effects.Add(Count("Impact") + " " + Count("One shot audio") + " " + (crusher.crusherObject.position.y < 2));
+			if (states.Last() == CrusherState.Ready) effects.Add("up " + (crusher.crusherObject.position.y > 7.5f));
 		}
-		Assert.Equal(new[] { "1 1", "2 1" }, effects);
+		Assert.Equal(new[] { "1 1 True", "up True", "2 1 True" }, effects);
 		Assert.Equal(new[] { CrusherState.Crushing, CrusherState.Pressing, CrusherState.Rechambering, CrusherState.Ready, CrusherState.Crushing, CrusherState.Pressing }, states);
 		Assert.Equal("Squash Death(Clone)", Parent(corpse));
 	}
