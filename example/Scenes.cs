@@ -153,13 +153,8 @@ public static class Scenes {
 		intro.dust = puff.transform;
 		intro.dustTarget = Obj("Dust Target", Vector3.zero).transform;
 
-		GameObject text = Obj("Title Text", new Vector3(0, 5, 0));
+		GameObject text = Banner("Title Text", new Vector3(0, 5, 0));
 		Add<TextMesh>(text).text = "Title";
-		Visible<MeshRenderer>(text);
-		InterpolateScale grow = Add<InterpolateScale>(text);
-		grow.interpolationCurve = AnimationCurve.Linear(0, 0, 1, 1);
-		grow.scaleMagnitude = 1;
-		grow.startImmediately = false;
 		intro.text = text.transform;
 
 		GameObject thrower = Obj("Flamethrower", new Vector3(-8, 2, 0));
