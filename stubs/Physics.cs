@@ -433,7 +433,7 @@ namespace UnityEngine
 				if (r != body) continue;
 				Bounds b = c.WorldBounds();
 				foreach (var (s, rs) in solid) {
-					if ((rs && !rs.isKinematic) || rs == body || Nested(body, rs)) continue;
+					if ((rs && !rs.isKinematic) || rs == body || Nested(body, rs) || Ignored(c, s)) continue;
 					Bounds bs = s.WorldBounds();
 					int axis;
 					float depth;
