@@ -58,10 +58,12 @@ public class TrapTests : GameTest
 		Host.Frames(60);
 		Assert.Equal(2, corpse.GetComponents(typeof(HingeJoint)).Length);
 		Assert.Equal(1.5f, corpse.position.y, 1);
-		GameObject.Find("Retractable Spike").SendMessage("InputOn");
+		GameObject spike = GameObject.Find("Retractable Spike");
+		spike.SendMessage("InputOn");
 		Host.Frames(60);
 		Assert.Empty(corpse.GetComponents(typeof(HingeJoint)));
 		Assert.Equal(0f, corpse.position.y, 1);
+		Assert.False(((Animator)spike.GetComponent(typeof(Animator))).GetBool("Extended"));
 	}
 
 	[Fact]

@@ -41,21 +41,6 @@ public class TrapTests2 : GameTest
 	}
 
 	[Fact]
-	public void ExtendedSpikeImpalesCorpseAndRetractingFreesIt() {
-		Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(10, 1, 4));
-		GameObject spike = Spike(false);
-		GameObject corpse = Corpse(new Vector3(0, 3, 0));
-		Host.Frames(60);
-		Assert.Equal(2, corpse.GetComponents(typeof(HingeJoint)).Length);
-		Assert.InRange(corpse.transform.position.y - spike.transform.position.y, 1.3f, 1.5f);
-		spike.SendMessage("InputOn");
-		Host.Frames(60);
-		Assert.Empty(corpse.GetComponents(typeof(HingeJoint)));
-		Assert.InRange(corpse.transform.position.y, 0.4f, 0.6f);
-		Assert.False(((Animator)spike.GetComponent(typeof(Animator))).GetBool("Extended"));
-	}
-
-	[Fact]
 	public void RetractedSpikeImpalesWhatRestsOnItWhenExtended() {
 		Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(10, 1, 4));
 		GameObject spike = Spike(true);
