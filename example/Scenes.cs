@@ -321,8 +321,6 @@ public static class Scenes {
 		crusher.crusherObject.mass = 10;
 		crusher.crushDist = pos.y - 1;
 		crusher.maxAccel = 10;
-		crusher.crushCurve = AnimationCurve.Linear(0, 0, 1, 1);
-		crusher.rechamberCurve = AnimationCurve.Linear(0, 1, 1, 0);
 		crusher.style = CrusherStyle.ContinuousInverted;
 		crusher.impactEffect = puff.transform;
 		GameObject edge = Obj("Crusher Edge", Vector3.down * 0.6f, block.transform);

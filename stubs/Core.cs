@@ -288,7 +288,9 @@ namespace UnityEngine
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+		// Walks the live child list by index, as the engine does: a child moved out while walking
+		// shifts the rest down one.
+		public IEnumerator GetEnumerator() { for (int i = 0; i < children.Count; i++) yield return children[i]; }
 		public Transform Find(string path)
 		{
 			Transform t = this;

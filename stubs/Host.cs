@@ -178,7 +178,7 @@ namespace UnityEngine
 		{
 			if (!o) return;
 			if (o is GameObject go) {
-				foreach (Transform child in go.transform) DestroyNow(child.gameObject);
+				foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
 				foreach (Component c in go.components.ToList()) if (!(c is Transform)) DestroyNow(c);
 				go.transform.parent = null;
 				objects.Remove(go);

@@ -139,7 +139,16 @@ public class EffectTests : GameTest
 		scroll.offsetPerSecond = new Vector2(1, 0.5f);
 		var item = Add<ScrollItem>(Shown("Item"));
 		item.SendMessage("BeginFadeIn");
+		// Multiplied into the material's own values, which stay as they were.
+		var pulse = Add<OscillateMaterialAlpha>(Shown("Pulse"));
+		var heat = Add<OscillateMaterialFloat>(pulse.gameObject);
+		pulse.multiplicative = heat.multiplicative = true;
+		pulse.minAlpha = heat.minValue = 0.5f;
+		heat.parameterName = "_Glow";
+		Mat(pulse).SetFloat("_Glow", 4);
 		Host.RunFor(1);
+		Near(0.5f, Mat(pulse).color.a);
+		Near(2f, Mat(pulse).GetFloat("_Glow"));
 		Near(1f, Mat(fade).color.r);
 		Near(0f, Mat(alpha).color.a);
 		Near(2f, Mat(glow).GetFloat("_Glow"));
@@ -154,6 +163,8 @@ public class EffectTests : GameTest
 		Near(0.5f, Mat(cull).GetFloat("_Cull"));
 		Near(0.5f, Mat(alpha).color.a);
 		Near(3f, Mat(glow).GetFloat("_Glow"));
+		Near(0.75f, Mat(pulse).color.a);
+		Near(3f, Mat(pulse).GetFloat("_Glow"));
 	}
 
 	[Fact]
@@ -207,8 +218,12 @@ public class EffectTests : GameTest
 		gradual.initialState = gradual.gradualStateChange = true;
 		gradual.gradualStateChangeTime = 1;
 		smoke.gameObject.SetActive(true);
+		var embers = Add<ParticleSystem>(new GameObject("Embers"));
+		embers.gameObject.SetActive(false);
+		Add<ParticleSwitch>(embers.gameObject).gradualStateChange = true;	// off at the start, at once
+		embers.gameObject.SetActive(true);
 		Host.Frames(2);
-		Assert.False(flame.isPlaying || sparks.emit);
+		Assert.False(flame.isPlaying || sparks.emit || embers.isPlaying);
 		instant.SendMessage("InputOn");
 		Assert.True(flame.isPlaying && sparks.emit);
 		float rate = smoke.emissionRate;

@@ -150,7 +150,10 @@ public class FlowTests : GameTest, IDisposable
 		Host.RunFor(0.6f);
 		Assert.Equal(3, Application.loadedLevel);
 		Host.Tap(KeyCode.Escape);
-		Click("Main Menu");
+		GameObject pause = Find("Pause Menu");
+		Find("Main Menu").SendMessage("OnClick");
+		Assert.False(pause.activeSelf);	// unpaused at once, before the title loads
+		Host.Frame();
 		Assert.Equal(0, Application.loadedLevel);
 	}
 
@@ -230,7 +233,7 @@ public class FlowTests : GameTest, IDisposable
 		Assert.InRange(clip.time, 0.48f, 0.51f);
 		Assert.InRange(Time.time, 0.3f, 0.45f);
 		Host.RunFor(0.6f);
-		Assert.InRange(Time.timeScale, 0.2f, 0.22f);
+		Assert.Equal(0.2f, Time.timeScale, 5);
 		Assert.InRange(clip.time, 0.98f, 1.01f);
 	}
 

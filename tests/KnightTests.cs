@@ -166,7 +166,7 @@ public class KnightTests : GameTest
 	[Fact]
 	public void JumpSetsTheAnimatorsOneFrameEventAndDropsDustAtTakeOffAndLanding()
 	{
-		var k = Level(Vector3.zero);
+		var k = Level(V(-8, 0));	// clear of the spike
 		var animator = Get<Animator>(k);
 		int dust = Count("Dust Puff(Clone)");
 		Host.Press(KeyCode.RightArrow);
@@ -182,6 +182,17 @@ public class KnightTests : GameTest
 		Host.Frames(60);
 		Assert.True(animator.GetBool("Grounded"));
 		Assert.Equal(dust + 2, Count("Dust Puff(Clone)"));
+		// Falling into a grab point behind him, he faces it as he clings: Left pushes forward.
+		Host.Release(KeyCode.RightArrow);
+		Host.Press(KeyCode.Space);
+		Host.Frames(2);
+		Host.Release(KeyCode.Space);
+		for (int i = 0; i < 60 && k.GetVelocity().y >= 0; i++) Host.Frame();
+		Zone(k.transform.position + V(-0.8f, 1), 1).AddComponent(typeof(GrabbableObject));
+		Host.Frame();
+		Host.Press(KeyCode.LeftArrow);
+		Host.Frame();
+		Assert.True(k.IsGrabbing() && animator.GetBool("PushForward"));
 	}
 
 	[Fact]
@@ -202,7 +213,8 @@ public class KnightTests : GameTest
 	{
 		MainController.deathsInLevel = 0;
 		var k = Level(Vector3.zero, () => Zone(V(3, 1), 1).AddComponent(typeof(DeathLeaveBodyTrigger)));
-		Transform biped = k.transform.Find("KnightBiped");
+		Transform biped = k.transform.Find("KnightBiped"), dummy = biped.Find("KnightWeaponDummy");
+		((GameObject)Object.Instantiate(dummy.GetChild(0).gameObject)).transform.parent = dummy;	// a second part
 		Host.Press(KeyCode.RightArrow);
 		for (int i = 0; i < 60 && !GameObject.Find("Knight Corpse(Clone)"); i++) Host.Frame();
 		Transform corpse = GameObject.Find("Knight Corpse(Clone)").transform;
@@ -215,6 +227,7 @@ public class KnightTests : GameTest
 		Transform weapon = GameObject.Find("Weapon_SwordBase(Clone)").transform;
 		Assert.Null(weapon.parent);
 		Assert.True(weapon.rigidbody.velocity.magnitude > 1);
+		Assert.Equal(0, dummy.childCount);
 	}
 
 	[Fact]
@@ -277,13 +290,16 @@ public class KnightTests : GameTest
 		Host.RegisterPrefab("KnightSkins/Gold", () => Skin("Gold", gold));
 		Transform knight = Skin("Knight", null).transform, bad = Skin("Bad", null).transform;
 		Add<SetCharacterSkin>(knight.gameObject).head = "Gold";
-		Add<SetCharacterSkin>(bad.gameObject).weapon = "Nope";
+		SetCharacterSkin badSkin = Add<SetCharacterSkin>(bad.gameObject);
+		badSkin.weapon = "Nope";
+		badSkin.arms = "Missing";	// no such skin: that part is left as it is
 		Host.Frame();
 		Assert.Equal(gold, knight.Find("KnightHead").renderer.sharedMaterial);
 		Assert.Equal("KnightLegs", knight.Find("KnightLegs").renderer.sharedMaterial.name);
 		Assert.Equal("Weapon_SwordBase(Clone)", knight.Find("KnightWeaponDummy").GetChild(0).name);
 		Assert.Contains("Warning: Weapon name \"Nope\" is invalid.", Host.log);
 		Assert.Equal(0, bad.Find("KnightWeaponDummy").childCount);
+		Assert.DoesNotContain(Host.log, l => l.StartsWith("Error"));
 	}
 
 	[Fact]
@@ -363,6 +379,23 @@ public class KnightTests : GameTest
 		Host.Frames(20);
 		Assert.True(corpse.rigidbody.isKinematic);
 		Assert.Equal(at, corpse.position);
+	}
+
+	[Fact]
+	public void WithNoBodyPrefabKillAndFreezeAndKillWithEffectStillKill()
+	{
+		var k = Level(V(2, 0));
+		KnightDeaths deaths = Get<KnightDeaths>(k);
+		deaths.body = null;
+		k.SendMessage("KillAndFreeze");
+		Assert.True(deaths.IsDying());
+		Host.Frames(5);
+		Host.Tap(KeyCode.Space);
+		Host.Frames(5);
+		Assert.False(deaths.IsDying());
+		k.SendMessage("KillWithEffect", Get<KillKnightOnCrush>(k).squashDeath);
+		Assert.True(deaths.IsDying());
+		Assert.DoesNotContain(Host.log, l => l.StartsWith("Error"));
 	}
 
 	[Fact]

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -127,6 +128,16 @@ public class TrapTests : GameTest
 		lift.tag = "MovingPlatform";
 		lift.AddComponent(typeof(Rigidbody));
 		lift.rigidbody.isKinematic = true;
+		// Two squeezes each shorter than the kill timer, lifted off between: he lives.
+		foreach (float speed in new[] { 0.05f, 0.08f }) {
+			for (int i = 0; i < 6; i++) {
+				lift.rigidbody.MovePosition(lift.transform.position + Vector3.down * speed);
+				Host.Frame();
+			}
+			lift.rigidbody.MovePosition(new Vector3(0, 2.6f, 0));
+			Host.Frames(22);
+		}
+		Assert.False(knight.IsDying());
 		for (int i = 0; i < 30 && !knight.IsDying(); i++) {
 			lift.rigidbody.MovePosition(lift.transform.position + Vector3.down * 0.05f);
 			Host.Frame();
@@ -146,7 +157,11 @@ public class TrapTests : GameTest
 		conveyor.connectorPrefab = Prefab("Link", typeof(LineRenderer), typeof(LineFollowTarget)).transform;
 		GameObject plate = Prefab("Plate", typeof(MeshRenderer));
 		plate.renderer.meshSize = new Vector3(2, 0.2f, 1);
-		conveyor.conveyorObjectsList = new[] { new ConveyorController.ConveyorAttachInfo { @object = plate.transform } };
+		// The belt's own cart, between the first two slots, rides on the first.
+		Transform cart = new GameObject("Cart").transform;
+		cart.parent = belt.transform;
+		conveyor.conveyorObjectsList = new[] { new ConveyorController.ConveyorAttachInfo { @object = plate.transform },
+			new ConveyorController.ConveyorAttachInfo { @object = cart, cycleOffset = 0.05f } };
 		conveyor.pointA = new Vector3(-3, 0, 0);
 		conveyor.pointB = new Vector3(3, 0, 0);
 		conveyor.SetRadius(1);
@@ -155,6 +170,7 @@ public class TrapTests : GameTest
 		Assert.Equal(10, belt.transform.childCount);
 		Transform first = belt.transform.GetChild(0), last = belt.transform.GetChild(9);
 		Assert.Equal("Plate(Clone)", first.GetChild(0).name);
+		Assert.Equal(first, cart.parent);
 		Vector3 start = first.position;
 		Host.Frames(10);
 		float along = 0.2f * 10 * 0.02f * (2 * Mathf.PI + 12);
@@ -187,6 +203,11 @@ public class TrapTests : GameTest
 		// The wire the body touches joins through it.
 		Assert.Equal(new object[] { source, wire }, conductor.connectedConductors.ToArray());
 		Assert.Contains("Adding new conductor, power = True and number of links is 2", Host.log);
+		// Moved off the body, the wire lets go of it.
+		ArrayList wireLinks = ((ElectricConductor)wire.GetComponent(typeof(ElectricConductor))).connectedConductors;
+		wire.transform.position = new Vector3(-5, 0.5f, 0);
+		Host.Frames(5);
+		Assert.Empty(wireLinks);
 		Assert.DoesNotContain(Host.log, l => l.StartsWith("Error"));
 	}
 
@@ -333,6 +354,7 @@ public class TrapTests : GameTest
 		crusher.impactEffect = Prefab("Impact").transform;
 		crusher.crusherStyle = OldCrusherController.CrusherStyle.OncePerInput;
 		go.SetActive(true);
+		Host.Frame();	// started, as a scene is before input comes
 		go.SendMessage("InputOn");
 		Host.Frames(50);	// ready for 1 s
 		Assert.Equal(5f, go.transform.position.y);
@@ -343,6 +365,13 @@ public class TrapTests : GameTest
 		Host.Frames(300);	// pressing 0.5 s, rechambering 2 s, then it waits
 		Assert.Equal(5f, go.transform.position.y);
 		Assert.Equal(1, Count("Impact"));
+		// Input off again within the activation delay: it never starts.
+		crusher.firstActivationDelay = 0.5f;
+		go.SendMessage("InputOn");
+		Host.Frames(5);
+		go.SendMessage("InputOff");
+		Host.Frames(100);
+		Assert.Equal(5f, go.transform.position.y);
 	}
 
 	[Fact]
@@ -376,6 +405,7 @@ public class TrapTests : GameTest
 		GameObject go = crusher.gameObject;
 		crusher.impactMessage = "RemoveBody";
 		go.SetActive(true);
+		Host.Frame();	// started, as a scene is before input comes
 		Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(4, 1, 4));
 		GameObject corpse = Box("Corpse", new Vector3(0, 0.5f, 0), Vector3.one);
 		Rigidbody rb = (Rigidbody)corpse.AddComponent(typeof(Rigidbody));

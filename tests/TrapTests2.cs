@@ -258,6 +258,7 @@ public class TrapTests2 : GameTest
 		GameObject effect = Host.MakePrefab(() => {
 			GameObject e = new GameObject("Freeze"), ice = Box("Ice Cube", Vector3.zero, new Vector3(2, 2, 2));
 			Add<SnapFreezeObject>(e).iceCube = ice;
+			new GameObject("Frost").transform.parent = e.transform;	// frozen in with the body
 			Add<Rigidbody>(ice);
 			Add<AudioSource>(ice);
 			Add<IceCubeController>(ice).meltTime = 0.5f;
@@ -271,9 +272,13 @@ public class TrapTests2 : GameTest
 		Assert.True(corpse.rigidbody.isKinematic);
 		Assert.False(corpse.collider.enabled);
 		Assert.Null(GameObject.Find("Freeze(Clone)"));
+		// A cube holding no body melts all the same.
+		IceCubeController bare = Add<IceCubeController>(new GameObject("Bare Cube", typeof(Rigidbody)));
+		bare.meltTime = 0.5f;
+		bare.SendMessage("Burn");
 		cube.SendMessage("Burn");
 		Host.Frames(30);
-		Assert.False(cube);
+		Assert.False(cube || bare);
 		Assert.Null(corpse.transform.parent);
 		Assert.False(corpse.rigidbody.isKinematic);
 		Assert.True(corpse.collider.enabled);

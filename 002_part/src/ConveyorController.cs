@@ -231,8 +231,7 @@ public class ConveyorController : Controller, ITrap
 							AttachObject(existingObj, lastPrefab);
 					}
 
-					if(prefab.cycleOffset != 0)
-						lastPrefab = prefab;
+					lastPrefab = prefab;
 				}
 			}
 		}

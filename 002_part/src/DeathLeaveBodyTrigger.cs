@@ -22,14 +22,14 @@ public class DeathLeaveBodyTrigger : MonoBehaviour {
 			// A body already on this spike is ignored, so a second collider from the same body
 			// does not replay the effect or reattach it.
 			foreach(Transform attached in attachedBodies){	//makes sure that the same body isn't impaled twice
-				if (attached == hit.transform)
+				if (attached == hit.attachedRigidbody.transform)
           return;
 				}
 			
 			// Only non-knight bodies are remembered, so a living knight can still trigger the
 			// impale again on a later entry.
 			if(!Util.IsKnight(hit))
-				attachedBodies.Add(hit.transform);
+				attachedBodies.Add(hit.attachedRigidbody.transform);
 			
 			// A body that already carries a HingeJoint gets no effect, sound or attach message.
 			if(!hit.gameObject.GetComponent(typeof(HingeJoint))){

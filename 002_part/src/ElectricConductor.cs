@@ -45,10 +45,10 @@ public class ElectricConductor : MonoBehaviour {
 	
 	public virtual void OnCollisionExit(Collision hit){
 		ElectricConductor conductor = (ElectricConductor)hit.gameObject.GetComponentInChildren(typeof(ElectricConductor));
-		// Only the objects this side holds are removed; the other side keeps its own entry until
+		// Only the link this side holds is removed; the other side keeps its own entry until
 		// its own exit fires.
-		if (conductor && ConnectedToObject(hit.gameObject))
-			RemoveFromArray(hit.gameObject);
+		if (conductor && ConnectedToObject(conductor.gameObject))
+			RemoveFromArray(conductor.gameObject);
 	}
 	
 	// returns whether the given GO is currently connected to this conductor
@@ -88,9 +88,7 @@ public class ElectricConductor : MonoBehaviour {
 		foreach(GameObject pickupObject in connectedConductors) {
 			ElectricConductor newConductor = (ElectricConductor)pickupObject.GetComponentInChildren(typeof(ElectricConductor));
 			
-			// With a source present the missing conductor is not skipped, so the next line reads
-			// it.
-			if (!newConductor && !meatSource) {
+			if (!newConductor) {
 				print("PROBLEM: Non-conductor added to electrical network!");
 				continue;
 			}

@@ -18,6 +18,6 @@ public class GUIFullscreen : MonoBehaviour
     public void OnActivate()
 	{
 		// Keeps the current resolution and changes only the fullscreen flag.
-		Screen.SetResolution(Screen.currentResolution.width, Screen.currentResolution.height, checkbox.isChecked);
+		Screen.SetResolution(Screen.width, Screen.height, checkbox.isChecked);
 	}
 }

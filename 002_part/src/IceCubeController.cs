@@ -129,7 +129,7 @@ public class IceCubeController : Controller
 		// The body must be unfrozen and detached before this cube is destroyed, or it would be
 		// destroyed too.
 		SetBodyFrozen(false);
-		body.parent = null;
+		if (body) body.parent = null;
 		
 		Component[] childColliders = GetComponentsInChildren(typeof (Collider));
 		foreach(Collider collider in childColliders)

@@ -76,7 +76,11 @@ public class KillKnightOnCrush : MonoBehaviour {
 				else
 					forceExceeded 	= false;
 			}
+			else
+				forceExceeded 	= false;
 		}
+		else
+			forceExceeded 	= false;
 		
 		// Order matters: the collection is emptied only after it has been read, so OnCollisionStay
 		// calls before the next step fill a clean list.

@@ -52,6 +52,7 @@ public class KnightAnimation : MonoBehaviour{
 			smoothedSpeed = Mathf.SmoothDamp(smoothedSpeed, Mathf.Abs(velocity.x), ref smoothedSpeedVel, 0.17f);
 			
 			// If clinging, take our direction from the grab point's position
+			clinging = controller.IsGrabbing();
 			if(clinging && (controller.GetGrabStyle() == KnightController.GrabStyle.Cling)){
 				float differenceX = controller.GetGrabTarget().transform.position.x - transform.position.x;
 				direction.x = differenceX;

@@ -29,9 +29,10 @@ public class KnightComponents {
 		// Resources.Load actually returns an UnityEngine.Object, I simply assume it will always be an mesh filter?
 		// How weird is that?
 		modelName						= "KnightSkins/" + modelName;
-		// Resources.Load returns null for a missing name, and the loop below needs resource to be
-		// non-null.
+		// Resources.Load returns null for a missing name, which gives a null part.
 		UnityEngine.GameObject resource	= ( UnityEngine.GameObject )UnityEngine.Resources.Load( modelName, typeof ( UnityEngine.GameObject ) );
+		if( resource == null )
+			return null;
 		
 		UnityScript.Lang.Array components = new UnityScript.Lang.Array();
 		

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Linq;
 
 // Knight dynamically loads four different parts of his body + his weapon.  The base initializer controls all of these, starting default;
 // these scripts also control the dropping of weapons and all that jazz.
@@ -117,7 +118,8 @@ public class KnightDeaths : MonoBehaviour {
 	{
 		Transform weaponDummy	= Util.FindChildRecursive( this.transform, "KnightWeaponDummy" );
 		
-		foreach( Transform weaponPart in weaponDummy )
+		// Walked from a copy, as each part leaves the dummy.
+		foreach( Transform weaponPart in weaponDummy.Cast<Transform>().ToArray() )
 		{
 			// Since it's enabled on activation, OUCH!
 			weaponPart.renderer.enabled = true;
@@ -195,12 +197,11 @@ public class KnightDeaths : MonoBehaviour {
 	// All the function calls to perform when we die, yeah boii
 	public virtual void DeathActions()
 	{
-		// The report is sent before the dying check, so every call reports, even repeated ones.
-		StartCoroutine( SendDeathInformation() );
-		
 		// Everything below runs once per life; DeathVarsSwitch(true) is what clears dying again.
 		if( dying == true )
 			return;
+		
+		StartCoroutine( SendDeathInformation() );
 
 		dying					= true;
 		
@@ -224,8 +225,7 @@ public class KnightDeaths : MonoBehaviour {
 	public virtual Transform OnDeathLeaveBody()
 	{
 		Transform replacement = null;
-		// Returns null when already dying or when no body prefab is set; callers that use the
-		// result must cope with that.
+		// Returns null when already dying or when no body prefab is set.
 		if( dying == true )		//Don't let this function be called twice when throwing items
 			return null;
 		Vector3 bodyLocation 	= this.transform.position;
@@ -290,6 +290,8 @@ public class KnightDeaths : MonoBehaviour {
 		if( dying == true )
 			return;
 		Transform corpse		= OnDeathLeaveBody();
+		if( !corpse )
+			return;
 		CorpseController corpseController = ( CorpseController ) corpse.GetComponent( typeof ( CorpseController ) );
 		
 		// Send a message to the corpse so he either freezes or hits the death wall
@@ -303,6 +305,8 @@ public class KnightDeaths : MonoBehaviour {
 			return null;
 		
 		Transform corpse	= OnDeathLeaveBody();
+		if( !corpse )
+			return null;
 		CorpseController corpseController = ( CorpseController ) corpse.GetComponent( typeof ( CorpseController ) );
 		
 		// Send a message to the corpse so he either freezes or hits the death wall
@@ -321,6 +325,8 @@ public class KnightDeaths : MonoBehaviour {
 		DeathEffect death	= ( DeathEffect ) effect.GetComponent( typeof ( DeathEffect ) );
 		StartCoroutine( DropWeapon( death.dropVelocity, death.dropSpin, death.timeToDrop ) );
 		Transform corpse	= OnDeathLeaveBody();
+		if( !corpse )
+			return;
 		GameObject deathEffect	= (GameObject)Instantiate( effect, corpse.transform.position, Quaternion.identity );
 		// The corpse is parented under the effect so the effect owns it, as SnapFreezeObject's
 		// child loop expects.

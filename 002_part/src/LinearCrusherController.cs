@@ -9,15 +9,15 @@ public class LinearCrusherController : MonoBehaviour
 	public Rigidbody crusherObject;
 	/// <summary>
 	/// Maps elapsed fraction of crushTime to extension fraction of crushDist; the default runs from
-	/// 1 to 0.
+	/// 0 to 1.
 	/// </summary>
-	public AnimationCurve crushCurve = AnimationCurve.Linear(0,1,1,0);
+	public AnimationCurve crushCurve = AnimationCurve.Linear(0,0,1,1);
 		public float crushTime = 0.3f;
 
 	public float pressForce = 4000;
 	public float pressTime = 0.5f;
 	
-	public AnimationCurve rechamberCurve = AnimationCurve.Linear(0,0,1,1);
+	public AnimationCurve rechamberCurve = AnimationCurve.Linear(0,1,1,0);
 		public float rechamberTime = 1.0f;
 		public float readyTime = 0.5f;
 

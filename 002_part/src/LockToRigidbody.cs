@@ -23,6 +23,10 @@ public class LockToRigidbody : MonoBehaviour {
 		lastPosition = new Vector3(0, 0, 0);
 	}
 
+	public virtual void Start () {
+		lastPosition = targetBody.position;
+	}
+
     public virtual void  FixedUpdate (){
 
         Vector3 targetVector = this.rigidbody.position - targetBody.position;
@@ -39,10 +43,9 @@ public class LockToRigidbody : MonoBehaviour {
                 rigidbody.MovePosition(newPosition);
 			
 			if (!rigidbody.isKinematic) {
-				// Velocity comes from newPosition minus the target position stored last step. On
-				// the first step that stored position is the origin.
+				// A kinematic target's velocity is taken from its move since the last step.
 				if (targetBody.isKinematic && !forceVelocity)
-                    rigidbody.velocity = (newPosition - lastPosition) / Time.deltaTime;
+                    rigidbody.velocity = (targetBody.position - lastPosition) / Time.deltaTime;
                 else
                     rigidbody.velocity = targetBody.velocity;
             }

@@ -268,8 +268,7 @@ public class MainController : MonoBehaviour
 	
 	public static void GoToMainMenu()
 	{
-		// SwapPause is an iterator, so calling it without StartCoroutine runs none of its body.
-		if(pauseVisible) SwapPause();
+		if(pauseVisible) GetInstance().StartCoroutine(SwapPause());
 		GoToLevel(0);
 		Screen.showCursor = true;
 	}
@@ -338,7 +337,9 @@ public class MainController : MonoBehaviour
 		WWW www = new WWW(url, form);
 		yield return www;
 		
-		showCallToAction = false;
+		// On a failed request the form stays open.
+		if(string.IsNullOrEmpty(www.error))
+			showCallToAction = false;
 	}
 	
 	public virtual bool CheckEmailString(string input)
@@ -531,6 +532,7 @@ public class MainController : MonoBehaviour
 			
 			yield return null;
 		}
+		Time.timeScale = dilationCurve.Evaluate(1);
 	}
 	
 	public static IEnumerator DisplayCallToAction()
@@ -586,8 +588,6 @@ public class MainController : MonoBehaviour
 		deathsInLevel = 0;
 		timeSpentInLevel = 0;
 		widgetCaptured = false;
-		
-		Screen.showCursor = false;
 		
 		if(level == 0)
 			PlayIntroMusic();

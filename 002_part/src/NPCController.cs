@@ -50,10 +50,9 @@ public class NPCController : HumanoidController {
 				yield break;
 			
 			// Duration is capped at the time needed at run speed. When timeToMove is 0, the
-			// division by zero gives infinity and the weight clamps to 1, so the NPC jumps
-			// straight to the target.
+			// weight is 1, so the NPC jumps straight to the target.
 			float weight = (Time.time - start) / Mathf.Clamp (timeToMove, 0, distance / movement.runSpeed);
-			weight = Mathf.Clamp01 (weight);
+			weight = float.IsNaN (weight) ? 1 : Mathf.Clamp01 (weight);
 			
 			knightTransform.position = Vector3.Lerp (startLocation, finalLocation, weight);
 			yield return typeof (WaitForEndOfFrame);

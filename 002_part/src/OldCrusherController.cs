@@ -154,6 +154,8 @@ public class OldCrusherController : Controller, ITrap
 
     public void Deactivate()
     {
+        // An activation still waiting out its delay is dropped too.
+        StopAllCoroutines();
         running = false;
     }
 

@@ -11,6 +11,7 @@ public class OscillateMaterialAlpha : MonoBehaviour {
     public bool multiplicative;
     
     private Material material;
+    private float originalAlpha;
     
 	// Update is called once per frame
 	public virtual void  Update (){
@@ -18,7 +19,11 @@ public class OscillateMaterialAlpha : MonoBehaviour {
 		if (!this.renderer)
             return;
         if (!material)
+        {
             material = this.renderer.material;
+            if (material)
+                originalAlpha = material.color.a;
+        }
         if (!material)
             return;
 
@@ -30,9 +35,8 @@ public class OscillateMaterialAlpha : MonoBehaviour {
 
         if (multiplicative)
         {
-            // Multiplies the alpha already stored, so the factor compounds every frame. Factors
-            // below 1 drive it toward zero.
-            float alpha = material.color.a * alphaResult;
+            // Scales the material's own alpha, as it was first read.
+            float alpha = originalAlpha * alphaResult;
             Color colour = material.color;
             colour.a = alpha;
             material.color = colour;

@@ -13,6 +13,7 @@ public class OscillateMaterialFloat : MonoBehaviour {
     public bool multiplicative;
     
     private Material material;
+    private float originalValue;
     
 	// Update is called once per frame
 	public virtual void  Update (){
@@ -20,7 +21,11 @@ public class OscillateMaterialFloat : MonoBehaviour {
 		if (!this.renderer)
             return;
         if (!material)
+        {
             material = this.renderer.material;
+            if (material)
+                originalValue = material.GetFloat(parameterName);
+        }
         if (!material)
             return;
 
@@ -31,9 +36,8 @@ public class OscillateMaterialFloat : MonoBehaviour {
 
         if (multiplicative)
         {
-            // The stored value is scaled again each frame, so the effect compounds.
-            float orig = material.GetFloat(parameterName);
-            material.SetFloat(parameterName, orig * result);
+            // Scales the material's own value, as it was first read.
+            material.SetFloat(parameterName, originalValue * result);
         }
         else
         {

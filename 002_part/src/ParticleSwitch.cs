@@ -112,9 +112,10 @@ public class ParticleSwitch : MonoBehaviour {
 	{
 		if (on != effectActive)
 		{
-			// In gradual mode only switching on acts at once. Switching off is left to Update,
-			// which lowers emission and stops the systems when power reaches 0.
-			if (!gradualStateChange || !effectActive)
+			// In gradual mode only switching on, or off with no power to fade, acts at once.
+			// Otherwise switching off is left to Update, which lowers emission and stops the
+			// systems when power reaches 0.
+			if (!gradualStateChange || !effectActive || particlePower <= 0)
 			{
 				if (legacyEmitters != null)
 				{

@@ -43,15 +43,19 @@ public class ScrollItem : MonoBehaviour {
 	public void  SetName ( string name  ){
 		var tMesh = GetComponent(typeof(TextMesh)) as TextMesh;
 		
-		if(!tMesh)
+		if(!tMesh) {
 			Debug.LogError("ScrollItem requires a TextMesh component in order to set the name!");
+			return;
+		}
 		
 		tMesh.text = name;
 	}
 	
 	public void  Update () {
-		if(!renderer || !renderer.material)
+		if(!renderer || !renderer.material) {
 			Debug.LogError("Scroll item has no shader or renderer to manipulate!");
+			return;
+		}
 		
 		//Automatic animation?
 		if(isAnimating)

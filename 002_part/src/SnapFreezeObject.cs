@@ -1,3 +1,5 @@
+using System.Linq;
+
 // Performs death for the object, there's a pretty good SpinDeath(TO) variant as well
 // In case you prefer that one
 [System.Serializable]
@@ -21,7 +23,8 @@ public class SnapFreezeObject : DeathEffect {
 			IceCubeController;
 		
 		controller.audio.PlayOneShot( SoundUtilities.GetTrap( "Freeze" ) );
-		foreach( UnityEngine.Transform subObject in transform )
+		// Walked from a copy, as each child leaves for the cube.
+		foreach( UnityEngine.Transform subObject in transform.Cast<UnityEngine.Transform>().ToArray() )
 			controller.AttachObjectToCube( subObject );
 		
 		controller.SetBodyFrozen( true );
