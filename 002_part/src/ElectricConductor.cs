@@ -118,6 +118,8 @@ public class ElectricConductor : MonoBehaviour {
 
 			// Make them leave a body
 			Transform body = kd.OnDeathLeaveBody();
+			if (!body)
+				return null;
 			// Kinematic so the body stays where it died, still touching the conductors.
 			body.rigidbody.isKinematic = true;
 			((ElectricConductor)body.GetComponentInChildren(typeof(ElectricConductor))).enabled=true;
