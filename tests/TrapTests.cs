@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Corpses, death zones and the traps J25-J33, on the example's levels and its knight and corpse.
+// Corpses, death zones, crushers, conveyor, current, flamethrower and furnace, on the example's levels and its knight and corpse.
 public class TrapTests : GameTest
 {
 	// A level with its knight, the keys set as the title's main controller would have set them.

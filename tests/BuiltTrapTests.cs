@@ -3,7 +3,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class TrapTests2 : GameTest
+// Spike, saw, pusher, magnet, explosive, dragon, collapse, generic trap and ice cubes, on traps the tests build.
+public class BuiltTrapTests : GameTest
 {
 	// Built as a prefab and copied, so the fields are set before Awake runs, as a scene file holds them.
 	static GameObject Make(Func<GameObject> build) { return (GameObject)UnityEngine.Object.Instantiate(Host.MakePrefab(build)); }
