@@ -41,7 +41,6 @@ public class KnightAnimation : MonoBehaviour{
 		
 		// *------- Base Running Mechanics -------* //
 		if(animator){
-			AnimatorStateInfo currentState = animator.GetCurrentAnimatorStateInfo(0);
 			Vector3 velocity = controller.GetVelocity();
 			Vector3 direction = controller.GetDirection();
 			Vector3 userDirection = controller.GetInputDirection();
@@ -54,8 +53,7 @@ public class KnightAnimation : MonoBehaviour{
 			// If clinging, take our direction from the grab point's position
 			clinging = controller.IsGrabbing();
 			if(clinging && (controller.GetGrabStyle() == KnightController.GrabStyle.Cling)){
-				float differenceX = controller.GetGrabTarget().transform.position.x - transform.position.x;
-				direction.x = differenceX;
+				direction.x = controller.GetGrabTarget().transform.position.x - transform.position.x;
 			}
 			
 			animator.SetBool("Grounded", grounded);
@@ -64,7 +62,7 @@ public class KnightAnimation : MonoBehaviour{
 			// Input counts as forward when its sign matches the facing direction; zero input sets
 			// neither push flag, and any nonzero input sets exactly one of them.
 			animator.SetBool("PushForward", userDirection.x != 0 && Mathf.Sign(direction.x) == Mathf.Sign(userDirection.x));
-			animator.SetBool("PushBackward", userDirection.x != 0 && !(Mathf.Sign(direction.x) == Mathf.Sign(userDirection.x)));
+			animator.SetBool("PushBackward", userDirection.x != 0 && Mathf.Sign(direction.x) != Mathf.Sign(userDirection.x));
 			
 			animator.SetFloat("Speed", Mathf.Abs(smoothedSpeed));
 			animator.SetBool("PushingCube", (controller.IsPushingCube() || !controller.IsForwardClear()));

@@ -34,8 +34,6 @@ public class KnightComponents {
 		if( resource == null )
 			return null;
 		
-		UnityScript.Lang.Array components = new UnityScript.Lang.Array();
-		
 		for( int i = 0; i < resource.transform.childCount; i++ )
 		{
 			UnityEngine.Transform transform = resource.transform.GetChild( i );

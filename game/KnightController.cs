@@ -144,17 +144,17 @@ public class KnightController : HumanoidController
 	
 	public BaseMovement CopyPublicVars (BaseMovement old)
 	{
-		BaseMovement temp = new BaseMovement();
+		BaseMovement copy = new BaseMovement();
 		
-		temp.runSpeed = old.runSpeed;
-		temp.maxAcceleration = old.maxAcceleration;
-		temp.inAirControlAcceleration = old.inAirControlAcceleration;
-		temp.inAirBrake = old.inAirBrake;
-		temp.gravity = old.gravity;
-		temp.jumpGravity = old.jumpGravity;
-		temp.maxFallSpeed = old.maxFallSpeed;
+		copy.runSpeed = old.runSpeed;
+		copy.maxAcceleration = old.maxAcceleration;
+		copy.inAirControlAcceleration = old.inAirControlAcceleration;
+		copy.inAirBrake = old.inAirBrake;
+		copy.gravity = old.gravity;
+		copy.jumpGravity = old.jumpGravity;
+		copy.maxFallSpeed = old.maxFallSpeed;
 		
-		return temp;
+		return copy;
 	}
 	
 	public override void Spawn ()
@@ -197,9 +197,9 @@ public class KnightController : HumanoidController
 	
 			// SpawnEffect is set in the inspector
 			// Play the spawning particle effect, then wait for it to be over.
-			Transform spawnEffect = (Transform) Instantiate (this.spawnEffect, transform.position, Quaternion.identity);
+			Transform effect = (Transform) Instantiate (spawnEffect, transform.position, Quaternion.identity);
 			// Parented to the spawn point so the effect moves with it.
-			spawnEffect.transform.parent = spawnPoint.transform;
+			effect.transform.parent = spawnPoint.transform;
 			yield return new WaitForSeconds (spawnDelay);
 	
 			// Rebuilds movement from only its public tuning values, which drops runtime state such
@@ -359,7 +359,6 @@ public class KnightController : HumanoidController
 		
 		// handle moving platforms
 		if (parentPlatform) {
-			Vector3 ourOldDelta = objRigidbody.position - lastPosition;
 			Vector3 platformDelta = parentPlatform.position - lastPlatformPosition;
 			// Carries the knight by the platform's movement since the last tick. parentPlatform is
 			// cleared below, so this only happens on ticks where CheckIfGrounded found a platform
@@ -392,15 +391,15 @@ public class KnightController : HumanoidController
 		}
 		
 		// raycast upper
-		bool upperCheck = true;
+		bool upperIsClear = true;
 		if (Physics.SphereCast (transform.position + new Vector3 (0, upperForwardClearanceHeight, 0), upperForwardClearanceRadius, new Vector3 (Mathf.Sign (movement.direction.x), 0, 0), out hit, 
 				upperForwardClearanceDist, (int)groundedCastMask)) {
-			upperCheck = false;
+			upperIsClear = false;
 		}
 		stairClimbingActive = false;
 		// A blocked lower cast with an open upper cast is treated as a step. Movement is allowed,
 		// and an upward boost is applied while grounded.
-		if (!forwardIsClear && upperCheck) {
+		if (!forwardIsClear && upperIsClear) {
 			forwardIsClear = true;
 			stairClimbingActive = true;
 		}
@@ -483,7 +482,7 @@ public class KnightController : HumanoidController
 		capCollider.material = physicsMaterial;
 		
 		// The knight's lying on the ground
-		if (Time.time > lastJump + 0.1f) {
+		if (Time.time > lastJump + nextJumpDelay) {
 			if (jump.jumping) {
 				jump.jumping = false;	
 				
@@ -638,7 +637,7 @@ public class KnightController : HumanoidController
 		// consider the platform upon which the knight stands
 		if (parentPlatform) {
 			// Adds the platform's vertical speed so jumps from rising platforms are not shortened.
-			returnSpeed += parentPlatform.GetComponent<Rigidbody>().velocity.y;
+			returnSpeed += parentPlatform.velocity.y;
 		}
 		
 		return returnSpeed;

@@ -129,19 +129,19 @@ public class KnightDeaths : MonoBehaviour {
 			// With timeToDrop above zero each part is flung after its own delay, so parts leave
 			// one at a time.
 			yield return new WaitForSeconds( timeToDrop );
-			Rigidbody body			= weaponPart.gameObject.AddComponent( "Rigidbody" ) as Rigidbody;
+			Rigidbody partBody		= weaponPart.gameObject.AddComponent( "Rigidbody" ) as Rigidbody;
 
 			// Init parameters
-			body.mass 				= 0.1f;
-			body.angularDrag 		= 0;
-			body.maxAngularVelocity = 40;
+			partBody.mass 			= 0.1f;
+			partBody.angularDrag 	= 0;
+			partBody.maxAngularVelocity = 40;
 			
 			weaponPart.collider.enabled = true;
 			
 			// The added upward term makes the average launch rise by dropVelocity, on top of a
 			// random spread of up to that speed.
-			body.AddForce( ( Random.insideUnitSphere * dropVelocity ) + new Vector3( 0, dropVelocity, 0 ), ForceMode.VelocityChange );
-			body.AddTorque( Random.insideUnitSphere * dropSpin, ForceMode.VelocityChange );
+			partBody.AddForce( ( Random.insideUnitSphere * dropVelocity ) + new Vector3( 0, dropVelocity, 0 ), ForceMode.VelocityChange );
+			partBody.AddTorque( Random.insideUnitSphere * dropSpin, ForceMode.VelocityChange );
 
 			// Destroy weapon parts after 30
 			Destroy( weaponPart.gameObject, 30 );
@@ -255,10 +255,10 @@ public class KnightDeaths : MonoBehaviour {
 	// after instantiation. There's probably a better, more consistent way of doing this though.
 	public virtual void Dismember()
 	{
-		Transform body = OnDeathLeaveBody();
+		Transform corpse = OnDeathLeaveBody();
 		
-		if( body )
-			body.BroadcastMessage( "Dismember", SendMessageOptions.DontRequireReceiver );
+		if( corpse )
+			corpse.BroadcastMessage( "Dismember", SendMessageOptions.DontRequireReceiver );
 	}
 	
 	// Copy transforms recursively, basically syncs the two for faster setting of all our texture/mesh

@@ -12,12 +12,12 @@ public class KnightFootStep : MonoBehaviour {
 	// Foot step sounds
 	SoundUtilities sound;
 	
-	private SphereCollider sc;
+	private SphereCollider sphereCollider;
 	
 	// Use this for initialization
 	public virtual void Awake() {
 		sound = SoundUtilities.GetInstance();
-		sc = (SphereCollider) this.GetComponent(typeof(SphereCollider));
+		sphereCollider = (SphereCollider) this.GetComponent(typeof(SphereCollider));
 	}
 
 	
@@ -51,12 +51,12 @@ public class KnightFootStep : MonoBehaviour {
 	/// </summary>
 	public virtual void DisableFootSteps (){
 		this.enabled = false;
-		sc.enabled = false;
+		sphereCollider.enabled = false;
 	}
 
 	
 	public virtual void EnableFootSteps (){
 		this.enabled = true;
-		sc.enabled = true;
+		sphereCollider.enabled = true;
 	}
 }
