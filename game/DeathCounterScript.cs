@@ -55,21 +55,21 @@ public class DeathCounterScript : MonoBehaviour {
 		// Longer levels count for longer, e.g. 1 + 0.2 * 10 = 3 seconds for 10 deaths.
 		float duration = countTime + additionalCountTimePerDeath * deathCount;
 		
-		float time = (Time.time - startTime) / duration;
+		float progress = (Time.time - startTime) / duration;
 		
 		// Ceil makes any progress above zero show the next number, e.g. 0.05 * 10 = 0.5 rounds up
 		// to 1.
-		float currentCount = Mathf.Ceil(countCurve.Evaluate(time) * deathCount);
+		float currentCount = Mathf.Ceil(countCurve.Evaluate(progress) * deathCount);
 		
 		// At most one step per frame, so with a short duration the shown value can trail the curve
-		// and keep ticking after time passes 1.
+		// and keep ticking after progress passes 1.
 		if(currentCount > counterValue)
 		{
 			IncrementCounter();
 		}
 		
 		// finished keeps the end objects and par banner from being triggered more than once.
-		if(time >= 1f && !finished)
+		if(progress >= 1f && !finished)
 		{
 			finished = true;
 			
@@ -82,7 +82,7 @@ public class DeathCounterScript : MonoBehaviour {
 				foreach (GameObject obj in parObjects)
 					obj.SendMessage("InputOn");
 				
-				if(!string.IsNullOrEmpty(parSound) && parSound != string.Empty)
+				if(!string.IsNullOrEmpty(parSound))
 				{
 					AudioClip sound = Resources.Load(parSound, typeof(AudioClip)) as AudioClip;
 					GameObject go = new GameObject("One shot audio");
@@ -119,7 +119,7 @@ public class DeathCounterScript : MonoBehaviour {
 					IncrementDigit(i);
 			}
 			
-			if(!string.IsNullOrEmpty(tickSound) && tickSound != string.Empty)
+			if(!string.IsNullOrEmpty(tickSound))
 			{
 				AudioClip sound = Resources.Load(tickSound, typeof(AudioClip)) as AudioClip;
 				GameObject go = new GameObject("One shot audio");

@@ -24,26 +24,26 @@ public class GUIControlsCreation : MonoBehaviour {
 		for(int i = 0; i < cInput.length - MainController.HIDDEN_BUTTONS; i++)
 		{
 			//Create
-			GameObject lowBar = Instantiate(inputSet, Vector3.zero, Quaternion.identity) as GameObject;
-			lowBar.transform.parent = transform;
+			GameObject row = Instantiate(inputSet, Vector3.zero, Quaternion.identity) as GameObject;
+			row.transform.parent = transform;
 			// The zero-padded index keeps rows in creation order when sorted by name, e.g. "007 ".
-			lowBar.name = i.ToString("000")+" "+cInput.GetText(i, 0);
-			lowBar.transform.localScale = Vector3.one;
+			row.name = i.ToString("000")+" "+cInput.GetText(i, 0);
+			row.transform.localScale = Vector3.one;
 				
 			//Populate
-			var iScript = lowBar.GetComponent(typeof(GUIInputSet)) as GUIInputSet;
+			var rowSet = row.GetComponent(typeof(GUIInputSet)) as GUIInputSet;
 			// Must run before SetAllLabels and the navigation setup, which use the cached
 			// components.
-			iScript.GetUILabels();
-			SetAllLabels(i, iScript);
+			rowSet.GetUILabels();
+			SetAllLabels(i, rowSet);
 			
 			//Copy the cached button keys of the InputSet instance
 			if(lastSet)
-				iScript.SetButtonKeys(lastSet);
+				rowSet.SetButtonKeys(lastSet);
 			else
-				iScript.SetButtonKeysFirstRow(controlsButton.GetComponent(typeof(UIButtonKeys)) as UIButtonKeys);
+				rowSet.SetButtonKeysFirstRow(controlsButton.GetComponent(typeof(UIButtonKeys)) as UIButtonKeys);
 			
-			lastSet = iScript;
+			lastSet = rowSet;
 		}
 		
 		//Set Return button
@@ -52,13 +52,13 @@ public class GUIControlsCreation : MonoBehaviour {
 	
 	//This is called from the GUIExternalNavigation script, forcing the menue to set its own buttons
 	public void  SetExternalNavigation () {
-		var nl = returnButton.GetComponent(typeof(UIButtonKeys)) as UIButtonKeys;
+		var returnKeys = returnButton.GetComponent(typeof(UIButtonKeys)) as UIButtonKeys;
 		
 		// Does nothing when no rows were made, so the return button keeps its old navigation.
-		if(nl && lastSet)
+		if(returnKeys && lastSet)
 		{
-			lastSet.SetButtonKeysLastRow(nl);
-			nl.selectOnLeft = defaultsButton.GetComponent(typeof(UIButtonKeys)) as UIButtonKeys;
+			lastSet.SetButtonKeysLastRow(returnKeys);
+			returnKeys.selectOnLeft = defaultsButton.GetComponent(typeof(UIButtonKeys)) as UIButtonKeys;
 		}
 	}
 	//Sets the labels on the new menu

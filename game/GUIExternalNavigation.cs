@@ -10,22 +10,22 @@ public class GUIExternalNavigation : MonoBehaviour {
 	
 	public GameObject lastButton;
 	
-	private UIButtonKeys lbk;
+	private UIButtonKeys lastButtonKeys;
 	
 	//Sets the cache
 	public void  Start () {
 		// Caches the last button so the return button can go back up to it.
-		lbk = lastButton.GetComponent(typeof(UIButtonKeys)) as UIButtonKeys;
+		lastButtonKeys = lastButton.GetComponent(typeof(UIButtonKeys)) as UIButtonKeys;
 	}
 	
 	//called from menu controller (GUIOptionsMenu)
-	public void  SetExternalNavigation ( UIButtonKeys rbk  ){
+	public void  SetExternalNavigation ( UIButtonKeys returnButtonKeys  ){
 		//Should've been called already, but just in case something went wrong...
-		if(!lbk)
-			lbk = lastButton.GetComponent(typeof(UIButtonKeys)) as UIButtonKeys;
+		if(!lastButtonKeys)
+			lastButtonKeys = lastButton.GetComponent(typeof(UIButtonKeys)) as UIButtonKeys;
 		
 		// Only the return button's up link is set; the link from lastButton down is left alone.
-		rbk.selectOnUp = lbk;
+		returnButtonKeys.selectOnUp = lastButtonKeys;
 	}
 
 	public  void  Main () {}

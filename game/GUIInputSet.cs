@@ -80,11 +80,11 @@ public class GUIInputSet : MonoBehaviour {
 	/// <summary>
 	/// Joins this row with the row above it column by column, in both directions.
 	/// </summary>
-	public void  SetButtonKeys ( GUIInputSet prevObj  ){
-		primaryButtonKeys.selectOnUp = prevObj.primaryButtonKeys;
-		secondaryButtonKeys.selectOnUp = prevObj.secondaryButtonKeys;
-		prevObj.primaryButtonKeys.selectOnDown = primaryButtonKeys;
-		prevObj.secondaryButtonKeys.selectOnDown = secondaryButtonKeys;
+	public void  SetButtonKeys ( GUIInputSet previousRow  ){
+		primaryButtonKeys.selectOnUp = previousRow.primaryButtonKeys;
+		secondaryButtonKeys.selectOnUp = previousRow.secondaryButtonKeys;
+		previousRow.primaryButtonKeys.selectOnDown = primaryButtonKeys;
+		previousRow.secondaryButtonKeys.selectOnDown = secondaryButtonKeys;
 	}
 
 	public  void  Main () {}

@@ -29,14 +29,14 @@ public class GUIOptionsMenu : MonoBehaviour {
 	public GameObject audioMenu;
 	
 	//Cached
-	private static GameObject cSMenu;
-	private static GameObject vSMenu;
-	private static GameObject aSMenu;
+	private static GameObject controlsSubMenu;
+	private static GameObject videoSubMenu;
+	private static GameObject audioSubMenu;
 	
 	//#### EXTERNAL NAVIGATION ####//
 	
 	public GameObject returnButton;
-	private static UIButtonKeys rbk;
+	private static UIButtonKeys returnButtonKeys;
 	
 	//#### CONTROL FLAGS ####//
 	
@@ -52,12 +52,12 @@ public class GUIOptionsMenu : MonoBehaviour {
 		audioButton = audioObject.GetComponent(typeof(UIImageButton)) as UIImageButton;
 		
 		//Cache menus
-		cSMenu = controlsMenu;
-		vSMenu = videoMenu;
-		aSMenu = audioMenu;
+		controlsSubMenu = controlsMenu;
+		videoSubMenu = videoMenu;
+		audioSubMenu = audioMenu;
 	
 		//Cache the external navigation
-		rbk = returnButton.GetComponent(typeof(UIButtonKeys)) as UIButtonKeys;
+		returnButtonKeys = returnButton.GetComponent(typeof(UIButtonKeys)) as UIButtonKeys;
 		
 		//Enabling the control menu is the default setting for now.
 		UpdateMenu();
@@ -89,26 +89,26 @@ public class GUIOptionsMenu : MonoBehaviour {
 	
 		// The button of the open tab is turned off so it cannot be chosen again.
 		controlsButton.isEnabled = !controlsEnabled;
-		NGUITools.SetActive(cSMenu, controlsEnabled);
+		NGUITools.SetActive(controlsSubMenu, controlsEnabled);
 		
 		videoButton.isEnabled = !videoEnabled;
-		NGUITools.SetActive(vSMenu, videoEnabled);
+		NGUITools.SetActive(videoSubMenu, videoEnabled);
 			
 		audioButton.isEnabled = !audioEnabled;
-		NGUITools.SetActive(aSMenu, audioEnabled);
+		NGUITools.SetActive(audioSubMenu, audioEnabled);
 		
 		//External navigation for subMenus
 		if(controlsEnabled)
-			cSMenu.BroadcastMessage("SetExternalNavigation", SendMessageOptions.DontRequireReceiver);
+			controlsSubMenu.BroadcastMessage("SetExternalNavigation", SendMessageOptions.DontRequireReceiver);
 		else
 			{	//Video or audio is enabled
 			if(videoEnabled)
-				vSMenu.SendMessage("SetExternalNavigation", rbk, SendMessageOptions.DontRequireReceiver);
+				videoSubMenu.SendMessage("SetExternalNavigation", returnButtonKeys, SendMessageOptions.DontRequireReceiver);
 			if(audioEnabled)
-				aSMenu.SendMessage("SetExternalNavigation", rbk, SendMessageOptions.DontRequireReceiver);
+				audioSubMenu.SendMessage("SetExternalNavigation", returnButtonKeys, SendMessageOptions.DontRequireReceiver);
 			
 			//and clearing of some options
-			rbk.selectOnLeft = null;
+			returnButtonKeys.selectOnLeft = null;
 		}
 	}
 

@@ -11,9 +11,9 @@ public class GUIQualitySettings : MonoBehaviour
     {
         UIPopupList uilist = (UIPopupList)gameObject.GetComponent(typeof(UIPopupList));
 
-        foreach (string rez in QualitySettings.names)
+        foreach (string qualityName in QualitySettings.names)
         {
-            uilist.items.Add(rez);
+            uilist.items.Add(qualityName);
         }
 
         uilist.selection = (QualitySettings.names[QualitySettings.GetQualityLevel()]);

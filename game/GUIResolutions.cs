@@ -32,9 +32,9 @@ public class GUIResolutions : MonoBehaviour
     public void OnSelectionChange(string selectedItem)
 	{
 		// Expects an item in width x height form; any other text makes int.Parse throw.
-		string[] res = selectedItem.Split('x');
-		int width = int.Parse(res[0].ToString());
-		int height = int.Parse(res[1].ToString());
+		string[] dimensions = selectedItem.Split('x');
+		int width = int.Parse(dimensions[0]);
+		int height = int.Parse(dimensions[1]);
 		Screen.SetResolution(width, height, Screen.fullScreen);
 	}
 	

@@ -74,7 +74,7 @@ public class IntroEventScript : MonoBehaviour {
 		((Animator)knight1.GetComponent(typeof(Animator))).SetBool("Started", true);
 		((Animator)knight2.GetComponent(typeof(Animator))).SetBool("Started", true);
 		yield return new WaitForSeconds(1);
-		var fallingKnight = ((Transform)Instantiate(bodyPrefab, bodySpawn.transform.position, Quaternion.Euler(-90, 90, 0)));
+		var fallingKnight = (Transform)Instantiate(bodyPrefab, bodySpawn.transform.position, Quaternion.Euler(-90, 90, 0));
 		AudioSource.PlayClipAtPoint(fallingClip, fallingKnight.transform.position);
 		yield return new WaitForSeconds(4.8F);
 		flamethrower.SendMessage("InputOn");

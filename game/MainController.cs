@@ -56,7 +56,7 @@ public class MainController : MonoBehaviour
 	public static GUISkin configSkin;
 	public static int HIDDEN_BUTTONS;
 	
-	public static void DisplayRespawnMessage(bool a) { showRespawn = a; }
+	public static void DisplayRespawnMessage(bool show) { showRespawn = show; }
 	
 	// Use this for initialization
 	public virtual void Start () {
@@ -348,14 +348,11 @@ public class MainController : MonoBehaviour
 		if(input == "email@example.com")
 			return false;
 		
-		string[] firstSplit = null;
-		string[] lastSplit = null;
-		
-		firstSplit = input.Split(new char[] {'@'});
+		string[] firstSplit = input.Split(new char[] {'@'});
 		
 		if(firstSplit.Length == 2)
 		{
-			lastSplit = firstSplit[1].Split(new char[] {'.'});
+			string[] lastSplit = firstSplit[1].Split(new char[] {'.'});
 			
 			if(lastSplit.Length < 2 || lastSplit[lastSplit.Length - 1].Length == 0)
 				return false;
@@ -397,18 +394,18 @@ public class MainController : MonoBehaviour
 		return selectedItem;	
 	}
 	
-	static float beta;
-	static float v;
-	static float letterDir = 0;
+	static float letterBoxAmount;
+	static float letterBoxVelocity;
+	static float letterBoxTarget = 0;
 	
 	public virtual void LetterBox()
 	{
-		// SmoothDamp eases beta toward letterDir (0 hidden, 1 shown) with about 0.75 s smoothing;
-		// v holds the damping velocity between frames.
-		beta = Mathf.SmoothDamp (beta, letterDir, ref v, 0.75f);
-		Mathf.Clamp01(beta);
+		// SmoothDamp eases letterBoxAmount toward letterBoxTarget (0 hidden, 1 shown) with about
+		// 0.75 s smoothing; letterBoxVelocity holds the damping velocity between frames.
+		letterBoxAmount = Mathf.SmoothDamp (letterBoxAmount, letterBoxTarget, ref letterBoxVelocity, 0.75f);
+		Mathf.Clamp01(letterBoxAmount);
 		// Each bar is at most a sixth of the screen height, e.g. 180 px at 1080 px high.
-		float scaled = beta*Screen.height/6;
+		float scaled = letterBoxAmount*Screen.height/6;
 		
 		GUI.DrawTexture(new Rect(0, 0, Screen.width, scaled), fadeOutTexture);
 		GUI.DrawTexture(new Rect(0, Screen.height - scaled, Screen.width, scaled), fadeOutTexture);
@@ -417,22 +414,22 @@ public class MainController : MonoBehaviour
 	
 	public static void LetterBoxOut() {
 		// Starts from fully shown so the bars always animate out from full height.
-		beta = 1;
-		letterDir = 0;
+		letterBoxAmount = 1;
+		letterBoxTarget = 0;
 	}
 	
 	public static void LetterBoxIn() {
-		letterDir = 1;
+		letterBoxTarget = 1;
 	}
 	
 	public static void LetterBoxVisible() {
-		beta = 1;
-		letterDir = 1;
+		letterBoxAmount = 1;
+		letterBoxTarget = 1;
 	}
 	
 	public static void LetterBoxInvisible() {
-		beta = 0;
-		letterDir = 0;
+		letterBoxAmount = 0;
+		letterBoxTarget = 0;
 	}
 	
 	public virtual void Fade()
@@ -471,14 +468,14 @@ public class MainController : MonoBehaviour
 	  	float timeToEnd = startTime + timeToFade;  // add fade time to current time to end, regardless of type
 		fading = true;
 		
-		int target = 1 - fadeDir;
+		int startAlpha = 1 - fadeDir;
 		
 	  	while ((useTime ? Time.time : Time.realtimeSinceStartup) < timeToEnd) {
-			// Lerp runs from 1 - fadeDir to fadeDir, so FadeToBlack goes 1->... wait no:
-			// FadeToBlack passes fadeDir 1, so alpha goes 0 -> 1 over 0.75 s; FadeIn goes 1 -> 0.
+			// Lerp runs from 1 - fadeDir to fadeDir: FadeToBlack passes fadeDir 1, so alpha goes
+			// 0 -> 1 over 0.75 s; FadeIn goes 1 -> 0.
 			// i can overshoot 1 only after the loop test, so it stays in [0,1) here.
 			float i = ((useTime ? Time.time : Time.realtimeSinceStartup) - startTime) / timeToFade;  // determine scaled value of fade based on type performance
-			alpha = Mathf.Lerp (target, fadeDir, i);
+			alpha = Mathf.Lerp (startAlpha, fadeDir, i);
 			yield return null;  // wait until next frame
 	  	}
 	  	// The loop can exit before i reaches 1, so rounding snaps alpha to exactly 0 or 1; the

@@ -10,18 +10,18 @@ public class TakeScreenshot : MonoBehaviour
     {
         if (Input.GetKeyDown (KeyCode.F9)) 
         {
-            string time;
+            string fileName;
             do
             {
                 // Counter persists across presses and never resets, so probing resumes after the
                 // last name taken; existing files are skipped, never overwritten.
                 screenshotCount++;
-                time = "screenshot" + screenshotCount + ".png";
+                fileName = "screenshot" + screenshotCount + ".png";
             }
-            while (System.IO.File.Exists (time));
-            Debug.Log ("Took screenshot with name \"" + time + "\" upscaled by " + superSize);
+            while (System.IO.File.Exists (fileName));
+            Debug.Log ("Took screenshot with name \"" + fileName + "\" upscaled by " + superSize);
             // Output is screenshot dimensions times superSize.
-            Application.CaptureScreenshot(time, superSize);
+            Application.CaptureScreenshot(fileName, superSize);
         }
     }
 }
