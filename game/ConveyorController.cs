@@ -162,11 +162,11 @@ public class ConveyorController : Controller, ITrap
 	}
 
 	public virtual void  InstantiateObjects() {
-		int itemCount = 0;
+		int itemIndex = 0;
 		foreach(ConveyorAttachInfo prefab in prefabObjects)
 		{
-			CreateAttachedObjectsFromPrefabs (prefab, itemCount);
-			itemCount++;
+			CreateAttachedObjectsFromPrefabs (prefab, itemIndex);
+			itemIndex++;
 		}
 
 		// Each connector links an entry's dummy to the one before it, and the first links to the
@@ -183,7 +183,7 @@ public class ConveyorController : Controller, ITrap
 		AttachExistingObjects();
 	}
 	
-	public virtual void  CreateAttachedObjectsFromPrefabs (ConveyorAttachInfo prefab, int itemCount) {
+	public virtual void  CreateAttachedObjectsFromPrefabs (ConveyorAttachInfo prefab, int itemIndex) {
 		//give ourselves fancy dummy objects to mess with, make the real objects children of these dummies
 		prefab.dummy = (Transform) Instantiate(dummyPrefab, Vector3.zero, Quaternion.identity);
 		prefab.dummy.transform.parent = transform;
@@ -199,7 +199,7 @@ public class ConveyorController : Controller, ITrap
 				attachedObjectButton.SendMessage ("AddToTriggeredObjects", prefab.@object.gameObject, SendMessageOptions.DontRequireReceiver);
 		}
 		//adjust cycle offset
-		prefab.cycleOffset = (1.0f / prefabObjects.Length) * itemCount;
+		prefab.cycleOffset = (1.0f / prefabObjects.Length) * itemIndex;
 	}
 	
 	public virtual void  CreateConnector (ConveyorAttachInfo currentEntry, ConveyorAttachInfo lastEntry) {
@@ -250,20 +250,18 @@ public class ConveyorController : Controller, ITrap
 	{
 		// Only the instantiated prefab copies and their dummies are destroyed. Attached existing
 		// objects go with them only if they are children of a dummy.
-		foreach(ConveyorAttachInfo existingObj in prefabObjects)
+		foreach(ConveyorAttachInfo prefabObj in prefabObjects)
 		{
-			Destroy(existingObj.@object.gameObject);
-			Destroy(existingObj.dummy.gameObject);
+			Destroy(prefabObj.@object.gameObject);
+			Destroy(prefabObj.dummy.gameObject);
 		}
 		prefabObjects = new ConveyorAttachInfo[0];
-		return;
 	}
 
 	
 	//moves the platforms independently to create an illusion of a conveyor belt
 	public virtual void FixedUpdate ()
 	{
-		ConveyorController thisConveyor = this;//unthisable
 		right = (pointA - pointB).normalized;
 		up = Vector3.Cross(right, Vector3.forward);
 		// Share of one cycle spent on each half circle. The two straights share the remaining 1 -
@@ -277,26 +275,25 @@ public class ConveyorController : Controller, ITrap
 		if (running || (finishLoop && cyclePosition - cycleAmount > 0))
 			cyclePosition = Mathf.Repeat(cyclePosition + ((reverse ? -1 : 1) * (cycleAmount)), 1); //move dat, + increasing cycle position moves counter clockwise, must reverse order of pointA/B
 		
-		foreach(ConveyorController.ConveyorAttachInfo entry in prefabObjects)
+		foreach(ConveyorAttachInfo entry in prefabObjects)
 		{
-			thisConveyor.UpdateConveyorObject(entry);
+			UpdateConveyorObject(entry);
 		}
 	}
 
 	private void UpdateConveyorObject(ConveyorAttachInfo entry)
 	{
-		float thisCycle = entry.cycleOffset;
 		// Wrapped into [0,1) so each object's phase goes round the loop.
-		thisCycle = Mathf.Repeat(thisCycle + cyclePosition, 1); //modifies the cycle offset of individual prefabs
+		float thisCycle = Mathf.Repeat(entry.cycleOffset + cyclePosition, 1); //modifies the cycle offset of individual prefabs
 		
 		Vector3 position = new Vector3(0,0,0);
 		float rot = 0;
 		float angle = 0;
 		
 		//relative angle to x axis of pointA and pointB
-		float angleRad = Vector3.Angle(pointA - pointB, Vector3.left);
+		float angleDeg = Vector3.Angle(pointA - pointB, Vector3.left);
 		if(pointB.y <= pointA.y)
-			angleRad = -angleRad;
+			angleDeg = -angleDeg;
 		//four cases
 		
 		//negative first half of length
@@ -305,7 +302,7 @@ public class ConveyorController : Controller, ITrap
 			// Maps the segment's share onto -0.5..0.5 so the position runs along the straight
 			// centred on the conveyor.
 			position += GetStraightLengthPosition((thisCycle / lengthPercentage) - 0.5f);
-			rot = angleRad;
+			rot = angleDeg;
 		} 
 		//first half of circle
 		else if (thisCycle < 0.5f)
@@ -313,13 +310,13 @@ public class ConveyorController : Controller, ITrap
 			// 0 to π across the first half circle.
 			angle = ((thisCycle - lengthPercentage) / circlePercentage) * Mathf.PI;
 			position = GetCircularPosition (angle, 1);
-			rot = Mathf.LerpAngle(angleRad, angleRad - 180, angle / Mathf.PI);
+			rot = Mathf.LerpAngle(angleDeg, angleDeg - 180, angle / Mathf.PI);
 		}
 		//positive first half of length
 		else if (thisCycle < (0.5f + lengthPercentage))
 		{
 			position -= GetStraightLengthPosition(((thisCycle - 0.5f) / lengthPercentage) - 0.5f);
-			rot = angleRad + 180;
+			rot = angleDeg + 180;
 		}
 		//last half of circle
 		else
@@ -327,7 +324,7 @@ public class ConveyorController : Controller, ITrap
 			// π to 2π across the second half circle.
 			angle = (((thisCycle - lengthPercentage - 0.5f) / circlePercentage) * Mathf.PI) + Mathf.PI;
 			position = GetCircularPosition (angle, -1);
-			rot = Mathf.LerpAngle(angleRad + 180, angleRad, (angle - Mathf.PI) / Mathf.PI);
+			rot = Mathf.LerpAngle(angleDeg + 180, angleDeg, (angle - Mathf.PI) / Mathf.PI);
 		}
 		
 		MoveConveyorObjects(entry, position, rot);

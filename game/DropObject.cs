@@ -87,7 +87,7 @@ public class DropObject : MonoBehaviour {
                     impactObjectNotifications[i].SendMessage("InputOn");
                 }
 
-                if (!string.IsNullOrEmpty(impactSound) && impactSound != string.Empty)
+                if (!string.IsNullOrEmpty(impactSound))
                 {
                     AudioClip clip = SoundUtilities.GetTrap(impactSound);
 

@@ -27,19 +27,19 @@ public class ElectricConductor : MonoBehaviour {
 		// conductor and not the knight.
 		Transform body = Electrocute(hit.transform);
 		
-		ElectricConductor bConductor = null;
+		ElectricConductor otherConductor = null;
 		if (body)
-			bConductor = (ElectricConductor)body.GetComponentInChildren(typeof(ElectricConductor));
+			otherConductor = (ElectricConductor)body.GetComponentInChildren(typeof(ElectricConductor));
 		else
-			bConductor = (ElectricConductor)hit.gameObject.GetComponentInChildren(typeof(ElectricConductor));
+			otherConductor = (ElectricConductor)hit.gameObject.GetComponentInChildren(typeof(ElectricConductor));
 		
 		// if is electric conductor and isn't already attached
-		if (bConductor && !ConnectedToObject(bConductor.gameObject)){
+		if (otherConductor && !ConnectedToObject(otherConductor.gameObject)){
 			// Both ends record the link so either side can walk the network.
-			AddToArray(bConductor.gameObject);
-			bConductor.AddToArray(gameObject);
+			AddToArray(otherConductor.gameObject);
+			otherConductor.AddToArray(gameObject);
 			
-			print("Adding new conductor, power = " + bConductor.CheckForSource() + " and number of links is " + bConductor.connectedConductors.Count);
+			print("Adding new conductor, power = " + otherConductor.CheckForSource() + " and number of links is " + otherConductor.connectedConductors.Count);
 		}
 	}
 	
@@ -85,18 +85,18 @@ public class ElectricConductor : MonoBehaviour {
 		
 		visitedInSearch = true;
 		
-		foreach(GameObject pickupObject in connectedConductors) {
-			ElectricConductor newConductor = (ElectricConductor)pickupObject.GetComponentInChildren(typeof(ElectricConductor));
+		foreach(GameObject linkedObject in connectedConductors) {
+			ElectricConductor linkedConductor = (ElectricConductor)linkedObject.GetComponentInChildren(typeof(ElectricConductor));
 			
-			if (!newConductor) {
+			if (!linkedConductor) {
 				print("PROBLEM: Non-conductor added to electrical network!");
 				continue;
 			}
 				
-			if (newConductor.visitedInSearch)
+			if (linkedConductor.visitedInSearch)
 				continue;
 				
-			if (newConductor.CheckForSource()){
+			if (linkedConductor.CheckForSource()){
 				// The flag is cleared before the early return too, or the node would stay marked
 				// for later searches.
 				visitedInSearch = false;

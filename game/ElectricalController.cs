@@ -35,16 +35,16 @@ public class ElectricalController : Controller, ITrap {
 
     GameObject platform = null;
 		// The body's child named exactly "Platform" is the part that joins the network.
-		foreach (var bit in body) {
-	    if (((Transform)bit).gameObject.name == "Platform") {
-	    	platform = ((Transform)bit).gameObject;
+		foreach (Transform child in body) {
+	    if (child.gameObject.name == "Platform") {
+	    	platform = child.gameObject;
 				break;
 	    }
 		}
 
 	  ElectricConductor conductor = platform && 
 	    platform.GetComponent(typeof(ElectricConductor)) ? 
-	    (ElectricConductor)platform.GetComponent(typeof(ElectricConductor)) : (ElectricConductor)null;
+	    (ElectricConductor)platform.GetComponent(typeof(ElectricConductor)) : null;
 		
 		if (conductor) {
 			// The link is made both ways, as in ElectricConductor.

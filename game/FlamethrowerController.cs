@@ -47,12 +47,12 @@ public class FlamethrowerController : Controller, ITrap {
 	}
 
 	public virtual void Update (){
-		Vector3 initialOffset = transform.TransformPoint(projectileInitialOffset);
+		Vector3 spawnPosition = transform.TransformPoint(projectileInitialOffset);
 		RaycastHit hit = new RaycastHit();
 		
 		// The sphere cast uses the starting flame radius along local forward to find the first
 		// surface, and the particle plane is placed there.
-		if (Physics.SphereCast(initialOffset, projectileInitialSize, transform.TransformDirection(new Vector3(0,0,1)), out hit, Mathf.Infinity, particleBounceMask)) {
+		if (Physics.SphereCast(spawnPosition, projectileInitialSize, transform.TransformDirection(new Vector3(0,0,1)), out hit, Mathf.Infinity, particleBounceMask)) {
 			// The loop only repeats one assignment; if there are no ParticleSystem children the
 			// plane is never moved.
 			foreach (ParticleSystem ps in GetComponentsInChildren(typeof(ParticleSystem)))
@@ -69,12 +69,12 @@ public class FlamethrowerController : Controller, ITrap {
 		if (firing && nextProjectileTime < Time.time){
 			nextProjectileTime = Time.time+projectileRefireDelay;
 			
-			Vector3 initialOffset	= transform.TransformPoint(projectileInitialOffset); 		
+			Vector3 spawnPosition	= transform.TransformPoint(projectileInitialOffset); 		
 			Vector3 projectileVector = transform.TransformDirection(new Vector3(0, 0, 1)) * projectileSpeed;	//how quickly is the fireball projected
 			// The life time is range over speed. With the defaults, 5 / 2 gives 2.5 seconds.
 			float projectileLifeTime = fireRange / projectileSpeed;						//how long does the fireball last before it disappears
 
-			Transform spray = (Transform) Instantiate (projectile, initialOffset, Quaternion.identity);
+			Transform spray = (Transform) Instantiate (projectile, spawnPosition, Quaternion.identity);
 			FlamethrowerProjectileController projController = (FlamethrowerProjectileController) spray.GetComponent(typeof(FlamethrowerProjectileController));
 			// The spray is parented to the thrower, so it moves with it.
 			spray.transform.parent = transform;
@@ -102,15 +102,13 @@ public class FlamethrowerController : Controller, ITrap {
 	}
 	
 	public virtual void UpdateEffects() {
-		Transform effect = null;
-		
 		if (firing) {
-			foreach (Transform effect1 in objectsEnabledWhileFiring) { effect = effect1; effect.SendMessage("InputOn",SendMessageOptions.DontRequireReceiver); }
-			foreach (Transform effect1 in objectsEnabledWhileIdle) { effect = effect1; effect.SendMessage("InputOff",SendMessageOptions.DontRequireReceiver); }
+			foreach (Transform effect in objectsEnabledWhileFiring) effect.SendMessage("InputOn",SendMessageOptions.DontRequireReceiver);
+			foreach (Transform effect in objectsEnabledWhileIdle) effect.SendMessage("InputOff",SendMessageOptions.DontRequireReceiver);
 		}
 		else {
-			foreach (Transform effect1 in objectsEnabledWhileFiring) { effect = effect1; effect.SendMessage("InputOff",SendMessageOptions.DontRequireReceiver); }
-			foreach (Transform effect1 in objectsEnabledWhileIdle) { effect = effect1; effect.SendMessage("InputOn",SendMessageOptions.DontRequireReceiver); }
+			foreach (Transform effect in objectsEnabledWhileFiring) effect.SendMessage("InputOff",SendMessageOptions.DontRequireReceiver);
+			foreach (Transform effect in objectsEnabledWhileIdle) effect.SendMessage("InputOn",SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

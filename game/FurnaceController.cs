@@ -13,13 +13,12 @@ public class FurnaceController : MonoBehaviour {
 	}
 	
 	public virtual void OnTriggerEnter (Collider hit){
-    FurnaceController me = this;
     if (Util.IsKnightOrCorpse(hit)) {
       hit.gameObject.SendMessage("KillWithEffect", deathEffect, SendMessageOptions.DontRequireReceiver);
       // A new victim restarts the timer, so the power stays on until timerLength after the last
       // one.
       StopAllCoroutines();
-      StartCoroutine(me.RunPowerCycle());
+      StartCoroutine(RunPowerCycle());
     }
 	}
 	

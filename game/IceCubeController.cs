@@ -145,10 +145,9 @@ public class IceCubeController : Controller
 	public virtual void  AttachBodyToSpike ( Transform spike  ){
 		if (attachedTo) return; // Already attached to one
 		attachedTo = spike.rigidbody;
-		HingeJoint hinger = null;
 		// Two hinges with near-zero limits on the z and y axes hold the cube almost fixed to the
 		// spike.
-		hinger = (HingeJoint)rb.gameObject.AddComponent(typeof (HingeJoint));
+		HingeJoint hinger = (HingeJoint)rb.gameObject.AddComponent(typeof (HingeJoint));
 		JointLimits limits = hinger.limits;
 		limits.min = 0;
 		limits.max = 0.001f;

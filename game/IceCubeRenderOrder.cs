@@ -30,10 +30,10 @@ public class IceCubeRenderOrder : MonoBehaviour
 	{
 		// Queues count down from 3000 (the transparent queue) in steps of 2, so sorted order 0 is
 		// drawn last. Offset 2 gives 3000 - 1 - 4 = 2995 plus the entry's offset.
-		int actualbase = 3000 - IceCubeRenderOrder.iceCubeRenderQueueMinOffset - (baseOffset * IceCubeRenderOrder.iceCubeRenderQueueIndividualSpacing);
+		int baseQueue = 3000 - IceCubeRenderOrder.iceCubeRenderQueueMinOffset - (baseOffset * IceCubeRenderOrder.iceCubeRenderQueueIndividualSpacing);
 		foreach(IceCubeRenderingEntry entry in renderingEntries)
 		{
-			entry.renderer.material.renderQueue = actualbase + entry.renderQueueOffset;
+			entry.renderer.material.renderQueue = baseQueue + entry.renderQueueOffset;
 		}
 	}
 };

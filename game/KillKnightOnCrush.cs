@@ -132,16 +132,16 @@ public class KillKnightOnCrush : MonoBehaviour {
 	
 	// Calculate the collision force assuming an elastic collision, which we really don't want to do.  It's being done so that this script
 	// will be semi-independent of the CharacterMotor
-    private float CalculateCollisionForce( Collision ca )
+    private float CalculateCollisionForce( Collision collision )
     {
 		Vector3 v1		= rigidbody.velocity;
 		// Without a rigidbody the other body's velocity is rebuilt from our velocity plus the
 		// relative velocity.
-		Vector3 v2		= (!ca.rigidbody)? rigidbody.velocity + ca.relativeVelocity : ca.rigidbody.GetPointVelocity( ca.contacts[0].point );
+		Vector3 v2		= (!collision.rigidbody)? rigidbody.velocity + collision.relativeVelocity : collision.rigidbody.GetPointVelocity( collision.contacts[0].point );
 		float m1		= rigidbody.mass;
 		// Static colliders are treated as mass 10. For example m1 = 1, m2 = 10, v1 = 0 and v2 =
 		// (0,-2,0) give v_final = (0,-40/11,0), roughly 3.6 downward.
-		float m2		= (!ca.rigidbody)? 10 : ca.rigidbody.mass;
+		float m2		= (!collision.rigidbody)? 10 : collision.rigidbody.mass;
 		
 		// Elastic collision (adapted, I don't really know what I'm doing)
 								// Right side is conservation of momentum
@@ -156,22 +156,22 @@ public class KillKnightOnCrush : MonoBehaviour {
 		// For working out which force is the most influential, we factor in the direction of the collision.  So that
 		// jumps into solid walls doesn't exert the same amount as say, a platform bearing straight down on our head
 		// (and all that stuff about ground collision really)
-		Vector3 normal	= ca.contacts[0].normal;
+		Vector3 normal	= collision.contacts[0].normal;
 		// Only exactly two contacts are averaged; three or more fall back to the first normal.
-		if( ca.contacts.Length == 2 )
+		if( collision.contacts.Length == 2 )
 		{
 			// Vector representing the average between the two normals
-			normal			= ( ca.contacts[0].normal + ca.contacts[1].normal ).normalized;
+			normal			= ( collision.contacts[0].normal + collision.contacts[1].normal ).normalized;
 			if( normal == Vector3.zero )
 			{
 				// A little bit of vector magic; since we know one vector of the two will be negative
 				// the other will be zero, then we simply swap the two values and negate.
-				normal		= new Vector3( ca.contacts[0].normal.y, -ca.contacts[0].normal.x );
+				normal		= new Vector3( collision.contacts[0].normal.y, -collision.contacts[0].normal.x );
 			}
 		}
 		
 		// Clamp value to zero to ignore negative dot products
-		float dotProduct = Mathf.Clamp01( Vector3.Dot( ca.relativeVelocity.normalized, ca.contacts[0].normal ) );
+		float dotProduct = Mathf.Clamp01( Vector3.Dot( collision.relativeVelocity.normalized, collision.contacts[0].normal ) );
 
 		
 		// The dot product uses contacts[0].normal, not the averaged normal, so the averaging above

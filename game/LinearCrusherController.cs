@@ -193,7 +193,6 @@ public class LinearCrusherController : MonoBehaviour
     {
         // Calculate position ratios
             float endPos = (Time.time + Time.fixedDeltaTime - stateStartTime) / GetCurrentStateLength(); // Clamped in evaluate function
-            float midPos = (Time.time + Time.fixedDeltaTime / 2f - stateStartTime) / GetCurrentStateLength(); // Clamped in evaluate function
             float startPos = (Time.time - stateStartTime) / GetCurrentStateLength(); // Same as last end pos
 
 

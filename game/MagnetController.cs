@@ -22,15 +22,15 @@ public class MagnetController : MonoBehaviour {
 		// Pulls every magnetic body currently inside the trigger towards this object.
 		foreach(MagneticComponent mc in affectedObjects)
 		{
-			Vector3 forceV = transform.position - mc.transform.position;
-			float forceM = forceV.magnitude;
-			forceV = forceV.normalized;
+			Vector3 toMagnet = transform.position - mc.transform.position;
+			float distance = toMagnet.magnitude;
+			toMagnet = toMagnet.normalized;
 			
 			// E.g. 5 units away with maxDistance 15 evaluates the curve at about 0.67.
-			float multiplier = forceCurve.Evaluate(1 - (forceM/maxDistance)) * forceAmount;
+			float multiplier = forceCurve.Evaluate(1 - (distance/maxDistance)) * forceAmount;
 			
 			
-			mc.ApplyMagnetism(multiplier * forceV);
+			mc.ApplyMagnetism(multiplier * toMagnet);
 		}
 	}
 

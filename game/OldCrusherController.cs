@@ -92,7 +92,7 @@ public class OldCrusherController : Controller, ITrap
             collider.isTrigger = false;
 
             // OneTime styles remain in Pressing and never rechamber.
-            if (crusherStyle != CrusherStyle.OneTime && !(Time.time - stageStarted <= pressTime))
+            if (crusherStyle != CrusherStyle.OneTime && Time.time - stageStarted > pressTime)
             {
                 stage = CrusherStage.Rechambering;
                 stageStarted = Time.time;

@@ -36,9 +36,8 @@ public class OscillateMaterialAlpha : MonoBehaviour {
         if (multiplicative)
         {
             // Scales the material's own alpha, as it was first read.
-            float alpha = originalAlpha * alphaResult;
             Color colour = material.color;
-            colour.a = alpha;
+            colour.a = originalAlpha * alphaResult;
             material.color = colour;
         }
         else

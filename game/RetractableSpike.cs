@@ -82,10 +82,9 @@ public class RetractableSpike : MonoBehaviour, ITrap {
 
 	public void UpdateRetraction(){
         // Collisions are ignored exactly when the spike is retracted.
-        bool inverted = true;
 		if(retracted) Retract(); else Extract();
 		
-		ignoreCollisions = ((retracted == inverted));
+		ignoreCollisions = retracted;
 		
 		anim.SetBool("Extended", !retracted);
 	}

@@ -19,8 +19,7 @@ public class SnapFreezeObject : DeathEffect {
 				UnityEngine.Quaternion.identity )).transform;
 		// The ice cube must have an IceCubeController; with no iceCube set, iceCubeInstance is
 		// null here.
-		IceCubeController controller = (IceCubeController)(UnityEngine.Component)iceCubeInstance.GetComponent( typeof ( IceCubeController ) ) as 
-			IceCubeController;
+		IceCubeController controller = (IceCubeController)iceCubeInstance.GetComponent( typeof ( IceCubeController ) );
 		
 		controller.audio.PlayOneShot( SoundUtilities.GetTrap( "Freeze" ) );
 		// Walked from a copy, as each child leaves for the cube.

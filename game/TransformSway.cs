@@ -20,8 +20,7 @@ public class TransformSway : MonoBehaviour {
 	
 	// Update is called once per frame
 	public void Update () {
-		float bias;
-		bias = Mathf.Cos(Time.time * swayTimeScale + randomOffset);
+		float bias = Mathf.Cos(Time.time * swayTimeScale + randomOffset);
 		// Cosine runs from -1 to 1, so a swayAmount z of 10 sways ±10 degrees around the start.
 		transform.eulerAngles = initialRotation + (swayAmount * bias);
 	}
