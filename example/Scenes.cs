@@ -248,11 +248,11 @@ public static class Scenes {
 		Box("Wall", new Vector3(exitX + 3, 3, 0), new Vector3(1, 6, 4));
 		((LevelExit)Trigger("Level Exit", new Vector3(exitX, 1, 0), new Vector3(1, 2, 4), typeof(LevelExit))
 			.GetComponent(typeof(LevelExit))).counter = Counter(new Vector3(exitX, 5, 0));
-		GameObject name = Obj("Knight Name", new Vector3(0, 6, 0));
-		Add<TextMesh>(name);
-		Visible<MeshRenderer>(name);
-		Add<ScrollItem>(name);
-		GameObject strike = Obj("Name Strike", Vector3.zero, name.transform);
+		GameObject knightName = Obj("Knight Name", new Vector3(0, 6, 0));
+		Add<TextMesh>(knightName);
+		Visible<MeshRenderer>(knightName);
+		Add<ScrollItem>(knightName);
+		GameObject strike = Obj("Name Strike", Vector3.zero, knightName.transform);
 		Visible<MeshRenderer>(strike);
 		Add<ScrollItem>(strike);
 		Knight(Obj("Spawn Point", new Vector3(0, 0, 0)).transform);
@@ -339,7 +339,7 @@ public static class Scenes {
 		DeathCounterScript script = Add<DeathCounterScript>(counter);
 		script.numberObject = numberPrefab;
 		script.digitObjects = new DeathCounterWheelScript[3];
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < script.digitObjects.Length; i++)
 			script.digitObjects[i] = Add<DeathCounterWheelScript>(Obj("Wheel " + i, new Vector3(1 - i, 0, 0), counter.transform));
 		script.finishedObjects = new[] { Banner("Finished Banner", pos + new Vector3(0, -2, 0)) };
 		script.parObjects = new[] { Banner("Par Banner", pos + new Vector3(0, 2, 0)) };
@@ -379,8 +379,7 @@ public class LevelExit : MonoBehaviour {
 		if (reached || !other.CompareTag("Player"))
 			return;
 		reached = true;
-		MainController main = MainController.GetInstance();
-		main.StartCoroutine(MainController.LevelComplete());
+		MainController.GetInstance().StartCoroutine(MainController.LevelComplete());
 		MainController.ShowVictoryMenu();
 		counter.SendMessage("InputOn");
 	}

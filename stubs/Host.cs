@@ -202,8 +202,7 @@ namespace UnityEngine
 		{
 			GameObject source = original is Component oc ? oc.gameObject : original as GameObject;
 			if (source == null) {
-				var copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(original, null);
-				return copy;
+				return (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(original, null);
 			}
 			var map = new Dictionary<object, object>();
 			var pairs = new List<KeyValuePair<Component, Component>>();

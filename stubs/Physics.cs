@@ -545,8 +545,7 @@ namespace UnityEngine
 			bool found = false;
 			foreach (Collider c in colliders) {
 				if (!Live(c) || !InLayers(c, layerMask)) continue;
-				Bounds b = c.WorldBounds();
-				Bounds grown = b;
+				Bounds grown = c.WorldBounds();
 				grown.extents += Vector3.one * radius;
 				float t;
 				int axis;

@@ -4,7 +4,7 @@ using Xunit;
 
 public class EffectTests : GameTest
 {
-	class Got : MonoBehaviour { public int on; void InputOn() { on++; } }
+	class InputOnCounter : MonoBehaviour { public int count; void InputOn() { count++; } }
 
 	static GameObject Shown(string name) { var go = new GameObject(name); Add<MeshRenderer>(go).sharedMaterial = new Material(name); return go; }
 	static Material Mat(Component c) { return c.renderer.material; }
@@ -69,8 +69,8 @@ public class EffectTests : GameTest
 		drop.impactTime = 0.5f;
 		drop.startImmediately = false;
 		drop.impactEffect = prefab;
-		var impact = Add<Got>(new GameObject("Impact"));
-		var done = Add<Got>(new GameObject("Done"));
+		var impact = Add<InputOnCounter>(new GameObject("Impact"));
+		var done = Add<InputOnCounter>(new GameObject("Done"));
 		drop.impactObjectNotifications = new[] { impact.gameObject };
 		drop.finishedObjectNotifications = new[] { done.gameObject };
 		Host.Frames(3);
@@ -83,8 +83,8 @@ public class EffectTests : GameTest
 		Host.RunFor(1.1f);
 		Assert.Equal(0f, drop.transform.localPosition.y, 3);
 		Assert.Single(Named("Rock(Clone)"), t => Mathf.Abs(t.position.y - 1) < 0.1f);
-		Assert.Equal(1, impact.on);
-		Assert.Equal(1, done.on);
+		Assert.Equal(1, impact.count);
+		Assert.Equal(1, done.count);
 	}
 
 	[Fact]

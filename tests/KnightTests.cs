@@ -5,8 +5,8 @@ using Object = UnityEngine.Object;
 
 public class KnightTests : GameTest
 {
-	class Mover : MonoBehaviour { public Vector3 v; void FixedUpdate() { rigidbody.MovePosition(rigidbody.position + v * Time.deltaTime); } }
-	class Got : MonoBehaviour { public int on; void InputOn() { on++; } }
+	class Mover : MonoBehaviour { public Vector3 velocity; void FixedUpdate() { rigidbody.MovePosition(rigidbody.position + velocity * Time.deltaTime); } }
+	class InputOnCounter : MonoBehaviour { public int count; void InputOn() { count++; } }
 
 	static T Get<T>(Component c) where T : Component { return (T)c.GetComponent(typeof(T)); }
 	static Vector3 V(float x, float y) { return new Vector3(x, y, 0); }
@@ -101,7 +101,7 @@ public class KnightTests : GameTest
 		var k = Level(V(-10, 3), () => {
 			platform = Add<Rigidbody>(Block("Platform", -10, 2, 3, 1));
 			platform.isKinematic = true;
-			Add<Mover>(platform.gameObject).v = V(2, 0);
+			Add<Mover>(platform.gameObject).velocity = V(2, 0);
 		});
 		Assert.True(k.IsGrounded());
 		float offset = k.transform.position.x - platform.position.x;
@@ -329,22 +329,22 @@ public class KnightTests : GameTest
 		MainController.deathsInLevel = 2;
 		GameObject cart = new GameObject("Cart");
 		Animator animator = Add<Animator>(cart);
-		Got[] bodies = new Got[3];
+		InputOnCounter[] bodies = new InputOnCounter[3];
 		for (int i = 0; i < 3; i++) {
-			bodies[i] = Add<Got>(new GameObject("Body"));
+			bodies[i] = Add<InputOnCounter>(new GameObject("Body"));
 			bodies[i].transform.parent = cart.transform;
 		}
 		CartKnightScript script = Add<CartKnightScript>(cart);
 		script.bodyTargetName = "Body";
 		Host.RunFor(1.1f);
-		Assert.Equal(1, bodies[0].on);
+		Assert.Equal(1, bodies[0].count);
 		Assert.False(animator.GetBool("LoadingFinished"));
 		Host.RunFor(0.3f);
-		Assert.Equal(new[] { 1, 1, 0 }, Array.ConvertAll(bodies, b => b.on));
+		Assert.Equal(new[] { 1, 1, 0 }, Array.ConvertAll(bodies, b => b.count));
 		Assert.True(animator.GetBool("LoadingFinished"));
 	}
 
-	class Cut : MonoBehaviour { public int n; void Dismember() { n++; } }
+	class DismemberCounter : MonoBehaviour { public int count; void Dismember() { count++; } }
 
 	// A moving platform pressed down on the knight until his KillKnightOnCrush sends `message`.
 	static void Squeeze(KnightController k, string message)
@@ -363,10 +363,10 @@ public class KnightTests : GameTest
 	public void SqueezeSendingDismemberLeavesABodyThatIsToldToFallApart()
 	{
 		var k = Level(V(2, 0));
-		Add<Cut>(Get<KnightDeaths>(k).body.Find("KnightBiped").gameObject);
+		Add<DismemberCounter>(Get<KnightDeaths>(k).body.Find("KnightBiped").gameObject);
 		Squeeze(k, "Dismember");
 		Assert.True(Get<KnightDeaths>(k).IsDying());
-		Assert.Equal(1, Get<Cut>(GameObject.Find("Knight Corpse(Clone)").transform.Find("KnightBiped")).n);
+		Assert.Equal(1, Get<DismemberCounter>(GameObject.Find("Knight Corpse(Clone)").transform.Find("KnightBiped")).count);
 	}
 
 	[Fact]
