@@ -81,9 +81,9 @@ public class RetractableSpike : MonoBehaviour, ITrap {
 	}
 
 	public void UpdateRetraction(){
-        // Collisions are ignored exactly when the spike is retracted.
 		if(retracted) Retract(); else Extract();
 		
+        // Collisions are ignored exactly when the spike is retracted.
 		ignoreCollisions = retracted;
 		
 		anim.SetBool("Extended", !retracted);
